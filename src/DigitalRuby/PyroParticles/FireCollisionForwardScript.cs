@@ -1,0 +1,17 @@
+/*
+ * Passes every collision on this object to CollisionHandler, with this object as the source.
+ */
+using UnityEngine;
+
+namespace DigitalRuby.PyroParticles {
+    public class FireCollisionForwardScript : MonoBehaviour {
+        public ICollisionHandler CollisionHandler;
+
+        public FireCollisionForwardScript() {
+        }
+
+        public void OnCollisionEnter(Collision col) {
+            CollisionHandler.HandleCollision(gameObject, col);
+        }
+    }
+}

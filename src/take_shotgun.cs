@@ -1,0 +1,31 @@
+/*
+ * Subscribes to the shotgun component's OnTake and shows shotgunHint through the player's
+ * PlayerController the first time the event fires. The show flag suppresses later takes.
+ */
+using UnityEngine;
+
+public class take_shotgun : MonoBehaviour 
+{
+
+	bool show = true;
+	// Use this for initialization
+	void Start () 
+	{
+		GetComponent<shotgun>().OnTake += Take_wrench_OnTake;
+	}
+
+	void Take_wrench_OnTake ()
+	{
+		if(show)
+		{
+			((PlayerController)GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>()).ShowHint(Strings.shotgunHint, 250);
+			show = false;
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	
+	}
+}
