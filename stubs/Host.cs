@@ -122,7 +122,6 @@ namespace UnityEngine
         internal static string pendingScene;
         internal static float fixedTime;
         internal static int holdAwake;
-        internal static bool makingPrefab;
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -281,7 +280,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+            if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             // The engine's own components keep all their state; scripts keep what Unity serializes.
             if (f.DeclaringType.Assembly == typeof(World).Assembly) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
@@ -326,7 +325,7 @@ namespace UnityEngine
                 copy = items;
                 return true;
             }
-            if (!type.IsSerializable || type.Namespace != null) return false;
+            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace != null) return false;
             copy = Activator.CreateInstance(type, true);
             CopyFields(value, copy, type, map);
             return true;

@@ -68,7 +68,7 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject(string name) : this(name, World.makingPrefab) { }
+        public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool prefab)
         {

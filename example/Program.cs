@@ -1,0 +1,126 @@
+// The start: builds the first level (Level.Start) and runs one frame per line of standard input;
+// end of input ends the run.
+//
+// A line lists what is held during its frame, as space-separated tokens:
+//   w s a d              Vertical +1 / -1, Horizontal -1 / +1
+//   Horizontal=V Vertical=V MouseX=V MouseY=V Scroll=V
+//                        axes "Horizontal", "Vertical", "Mouse X", "Mouse Y", "Mouse ScrollWheel"
+//   Fire Reload Aim Use  buttons
+//   LeftShift Space Tab Escape E F1 Alpha1 ...   keys, by KeyCode name
+//   mouse=X,Y            mouse position in pixels, y up from the bottom (kept until changed)
+//   lmb rmb mmb          mouse buttons 0, 1, 2
+//   intro                the intro animation's event: camera_intro.PlaceActor
+//   attack               the zombie attack animation's event: ZombieController.Attack on each zombie
+//   idle N               N frames with nothing held (status printed once, after the last)
+// An empty line is one idle frame. Keys, buttons, axes and mouse buttons are released on the next
+// line unless it lists them again.
+//
+// After each frame it prints one status line:
+//   scene pos=(x,y,z) yaw=deg hp=.. energy=.. fulness=.. weapon=name clip/clips inv=[..] money=.. hint=".."
+// then, when the GUI drew any text, a line "  gui: Kind "text" | ..." with each text once.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static class Program
+    {
+        static readonly CultureInfo C = CultureInfo.InvariantCulture;
+
+        public static void Main()
+        {
+            Level.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                int frames = 1;
+                Host.keys.Clear();
+                Host.buttons.Clear();
+                Host.axes.Clear();
+                Host.mouse = new bool[3];
+                if (tokens.Length > 0 && tokens[0] == "idle")
+                    frames = tokens.Length > 1 ? int.Parse(tokens[1], C) : 1;
+                else
+                    foreach (string token in tokens) Hold(token);
+                Host.Frames(frames);
+                Console.WriteLine(Status());
+                string gui = Gui();
+                if (gui.Length > 0) Console.WriteLine("  gui: " + gui);
+            }
+        }
+
+        static void Hold(string token)
+        {
+            string[] kv = token.Split('=');
+            switch (token)
+            {
+                case "w": Host.axes["Vertical"] = 1; return;
+                case "s": Host.axes["Vertical"] = -1; return;
+                case "a": Host.axes["Horizontal"] = -1; return;
+                case "d": Host.axes["Horizontal"] = 1; return;
+                case "Fire": case "Reload": case "Aim": case "Use": Host.buttons.Add(token); return;
+                case "lmb": Host.mouse[0] = true; return;
+                case "rmb": Host.mouse[1] = true; return;
+                case "mmb": Host.mouse[2] = true; return;
+                case "intro":
+                    foreach (camera_intro c in UnityEngine.Object.FindObjectsOfType<camera_intro>()) c.PlaceActor();
+                    return;
+                case "attack":
+                    foreach (ZombieController z in UnityEngine.Object.FindObjectsOfType<ZombieController>()) z.Attack();
+                    return;
+            }
+            if (kv.Length == 2 && kv[0] == "mouse")
+            {
+                string[] xy = kv[1].Split(',');
+                Host.mousePosition = new Vector3(float.Parse(xy[0], C), float.Parse(xy[1], C), 0);
+            }
+            else if (kv.Length == 2)
+            {
+                string axis = kv[0] == "MouseX" ? "Mouse X" : kv[0] == "MouseY" ? "Mouse Y" : kv[0] == "Scroll" ? "Mouse ScrollWheel" : kv[0];
+                Host.axes[axis] = float.Parse(kv[1], C);
+            }
+            else if (char.IsLetter(token[0]) && Enum.TryParse(token, out KeyCode key))
+                Host.keys.Add(key);
+            else
+                Console.Error.WriteLine("unknown token: " + token);
+        }
+
+        static string F(float v) { return v.ToString("0.0", C); }
+
+        static string Status()
+        {
+            string s = SceneManager.GetActiveScene().name;
+            GameObject p = GameObject.FindGameObjectWithTag("Player");
+            if (p == null) return s + " (no player)";
+            Vector3 pos = p.transform.position;
+            PlayerController pc = p.GetComponent<PlayerController>();
+            weapon_controller wc = p.GetComponent<weapon_controller>();
+            Inventory inv = p.GetComponent<Inventory>();
+            s += " pos=(" + pos.x.ToString("0.00", C) + "," + pos.y.ToString("0.00", C) + "," + pos.z.ToString("0.00", C) + ")";
+            s += " yaw=" + (int)Math.Round(p.transform.eulerAngles.y) % 360;
+            s += " hp=" + F(pc.hp) + " energy=" + F(pc.energy) + " fulness=" + F(pc.fulness);
+            s += " weapon=" + (wc.currentWeapon == null ? "-" : wc.currentWeapon.name + " " + wc.currentWeapon.clipSize + "/" + wc.currentWeapon.clips);
+            s += " inv=[" + string.Join(",", inv.getItems().Select(i => i.item_name_en + (i is Ammo a ? ":" + a.size : ""))) + "]";
+            s += " money=" + inv.money;
+            if (pc.hint != "") s += " hint=\"" + pc.hint.Replace("\n", "\\n") + "\"";
+            return s;
+        }
+
+        static string Gui()
+        {
+            List<string> seen = new List<string>();
+            foreach (GuiRecord r in Host.gui)
+            {
+                if (string.IsNullOrEmpty(r.text)) continue;
+                string t = r.kind + " \"" + r.text.Replace("\n", "\\n") + "\"";
+                if (!seen.Contains(t)) seen.Add(t);
+            }
+            return string.Join(" | ", seen);
+        }
+    }
+}
