@@ -37,21 +37,27 @@ namespace Example
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                string[] tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                int frames = 1;
-                Host.keys.Clear();
-                Host.buttons.Clear();
-                Host.axes.Clear();
-                Host.mouse = new bool[3];
-                if (tokens.Length > 0 && tokens[0] == "idle")
-                    frames = tokens.Length > 1 ? int.Parse(tokens[1], C) : 1;
-                else
-                    foreach (string token in tokens) Hold(token);
-                Host.Frames(frames);
+                Play(line);
                 Console.WriteLine(Status());
                 string gui = Gui();
                 if (gui.Length > 0) Console.WriteLine("  gui: " + gui);
             }
+        }
+
+        /// <summary>Runs the frames of one input line (see the format above).</summary>
+        public static void Play(string line)
+        {
+            string[] tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            int frames = 1;
+            Host.keys.Clear();
+            Host.buttons.Clear();
+            Host.axes.Clear();
+            Host.mouse = new bool[3];
+            if (tokens.Length > 0 && tokens[0] == "idle")
+                frames = tokens.Length > 1 ? int.Parse(tokens[1], C) : 1;
+            else
+                foreach (string token in tokens) Hold(token);
+            Host.Frames(frames);
         }
 
         static void Hold(string token)
@@ -92,7 +98,7 @@ namespace Example
 
         static string F(float v) { return v.ToString("0.0", C); }
 
-        static string Status()
+        public static string Status()
         {
             string s = SceneManager.GetActiveScene().name;
             GameObject p = GameObject.FindGameObjectWithTag("Player");
@@ -111,7 +117,7 @@ namespace Example
             return s;
         }
 
-        static string Gui()
+        public static string Gui()
         {
             List<string> seen = new List<string>();
             foreach (GuiRecord r in Host.gui)
