@@ -413,7 +413,7 @@ namespace Example
             Box(floor, new Vector3(100, 1, 100));
             if (scene == "0_menu") Menu();
             else if (scene == "lab_01") Lab01();
-            else PlayerStartAt(new Vector3(0, 1, 0));
+            else PlayerStartAt(new Vector3(0, 0.9f, 0));
         }
 
         static void PlayerStartAt(Vector3 position)
@@ -444,7 +444,7 @@ namespace Example
             // The player comes first, so that every later object finds it when it wakes.
             player = GameObject.FindGameObjectWithTag("Player");
             if (player == null) player = Place(playerPrefab, new Vector3(0, 1, 0));
-            PlayerStartAt(new Vector3(0, 1, 0));
+            PlayerStartAt(new Vector3(0, 0.9f, 0));
 
             intro = new GameObject("camera_intro");
             intro.transform.position = new Vector3(0, 2, -3);
