@@ -9,7 +9,7 @@ using WT = weapon_controller.weaponType;
 
 namespace Example
 {
-    public static class Level
+    public static partial class Level
     {
         // Prefabs.
         public static GameObject playerPrefab, zombiePrefab, zombie2Prefab, muzzlePrefab, bloodPrefab, grenadePrefab, explosionPrefab;
@@ -33,6 +33,7 @@ namespace Example
             partLayer = LayerMask.NameToLayer("ZombiePart");
             MakeItems();
             MakeEffects();
+            FireEffect();
             MakeZombies();
             MakePlayer();
             SceneManager.sceneLoaded += (scene, mode) => Fill(scene.name);
@@ -48,7 +49,8 @@ namespace Example
 
         // ---- helpers ----
 
-        public static Texture2D Tex(int w = 1, int h = 1) { return new Texture2D(w, h); }
+        /// <summary>A blank texture; a named one shows in the example's gui line when drawn.</summary>
+        public static Texture2D Tex(int w = 1, int h = 1, string name = "") { Texture2D t = new Texture2D(w, h); t.name = name; return t; }
 
         public static AudioClip Clip(string name, float seconds = 0.5f)
         {
@@ -99,7 +101,7 @@ namespace Example
             item.w = w;
             item.h = h;
             item.cost = cost;
-            item.image = Tex(64, 64);
+            item.image = Tex(64, 64, name);
             prefabs[name] = g;
             return item;
         }
@@ -176,7 +178,7 @@ namespace Example
             m.AddComponent<AudioSource>();
             Animation anim = m.AddComponent<Animation>();
             AddClip(anim, "Ready", 0.5f);
-            AddClip(anim, "Fire", 0.2f);
+            AddClip(anim, "Fire", grenade ? 2.0f : 0.2f);
             AddClip(anim, "Reload", 1.5f);
             AddClip(anim, "ReloadEmpty", 2.0f);
             AddClip(anim, "ClipIn", 0.4f);
@@ -208,7 +210,7 @@ namespace Example
         {
             weapon_controller.Weapon[] w = {
                 Entry("pistol", WT.pistol, Item.AmmoType.a9_19mm, 12, 0.2f, holder),
-                Entry("assault_rifle", WT.rifle, Item.AmmoType.a5_56mm, 30, 0.1f, holder),
+                Entry("assault_rifle", WT.sniper, Item.AmmoType.a5_56mm, 30, 0.1f, holder),
                 Entry("shotgun", WT.shotgun, Item.AmmoType.a28mm, 6, 0.5f, holder),
                 Entry("knife", WT.knife, Item.AmmoType.a9_19mm, 1, 0.5f, holder),
                 Entry("ak47", WT.rifle, Item.AmmoType.a5_45mm, 30, 0.1f, holder),
@@ -269,11 +271,11 @@ namespace Example
             pc.hitSound = Clip("hit");
             pc.deathSound = Clip("death", 1);
             pc.blood = Tex();
-            pc.useButton = Tex(64, 64);
-            pc.lockedButton = Tex(64, 64);
-            pc.lockedKeyButton = Tex(64, 64);
-            pc.helpEng = Tex(1024, 768);
-            pc.helpRus = Tex(1024, 768);
+            pc.useButton = Tex(64, 64, "use");
+            pc.lockedButton = Tex(64, 64, "locked");
+            pc.lockedKeyButton = Tex(64, 64, "locked_key");
+            pc.helpEng = Tex(1024, 768, "help_en");
+            pc.helpRus = Tex(1024, 768, "help_ru");
 
             Inventory inv = p.AddComponent<Inventory>();
             inv.guiSkin = skin;
@@ -294,18 +296,19 @@ namespace Example
             weapon_controller wc = p.AddComponent<weapon_controller>();
             wc.skin = skin;
             wc.clipsRound = Tex(128, 64);
-            wc.crosshair = Tex(32, 32);
+            wc.crosshair = Tex(32, 32, "crosshair");
             wc.bloodEffect = bloodPrefab;
             wc.rayMask = ~((1 << playerLayer) | (1 << ignoreLayer) | (1 << zombieLayer));
             wc.itemsMask = 1;
             wc.itemPickup = Clip("item_pickup");
             wc.weapons = Weapons(holder.transform);
+            WeaponPrefabs(wc);
 
             PlayerDiary diary = p.AddComponent<PlayerDiary>();
-            diary.diaryBackground = Tex(1024, 600);
+            diary.diaryBackground = Tex(1024, 600, "diary");
             diary.closeButton = diary.closeButtonHov = Tex(24, 24);
             diary.label = diary.label_hov = diary.label_pressed = Tex(128, 32);
-            diary.paper = Tex(400, 560);
+            diary.paper = Tex(400, 560, "paper");
             diary.skin = skin;
             diary.diaryClose = Clip("diary_close");
             diary.addEvent = Clip("diary_add");
@@ -315,21 +318,26 @@ namespace Example
             HUD hud = p.AddComponent<HUD>();
             hud.hudCamera = cam.GetComponent<Camera>();
             hud.guiSkin = skin;
-            hud.healthBar = hud.energyBar = hud.fulnessBar = Tex(256, 32);
+            hud.healthBar = hud.energyBar = hud.fulnessBar = Tex(256, 32, "hud");
             hud.healthIndicator = hud.energyIndicator = hud.fulnessIndicator = Tex(256, 32);
             hud.healthSymbol = hud.energySymbol = hud.fulnessSymbol = Tex(32, 32);
             hud.hudBackground = Tex(256, 128);
-            hud.weaponLow = hud.armorLow = hud.helmetLow = Tex(72, 72);
+            hud.weaponLow = Tex(72, 72, "weapon_low");
+            hud.armorLow = Tex(72, 72, "armor_low");
+            hud.helmetLow = Tex(72, 72, "helmet_low");
 
             PauseMenu pause = p.AddComponent<PauseMenu>();
             pause.skin = skin;
             pause.line = Tex(300, 20);
-            pause.black = pause.red = Tex();
+            pause.black = Tex(1, 1, "black");
+            pause.red = Tex(1, 1, "red");
             pause.enabled = false;
 
             InventoryHelp help = p.AddComponent<InventoryHelp>();
             help.skin = skin;
-            help.help_1 = help.help_2 = help.help_3 = Tex(550, 350);
+            help.help_1 = Tex(550, 350, "help_1");
+            help.help_2 = Tex(550, 350, "help_2");
+            help.help_3 = Tex(550, 350, "help_3");
             help.enabled = false;
 
             p.AddComponent<GameBase>().items = new List<GameObject>(prefabs.Values).ToArray();
@@ -414,6 +422,8 @@ namespace Example
             if (scene == "0_menu") Menu();
             else if (scene == "lab_01") Lab01();
             else PlayerStartAt(new Vector3(0, 0.9f, 0));
+            Story(scene);
+            Doors(scene);
         }
 
         static void PlayerStartAt(Vector3 position)
@@ -449,7 +459,7 @@ namespace Example
             intro = new GameObject("camera_intro");
             intro.transform.position = new Vector3(0, 2, -3);
             camera_intro ci = intro.AddComponent<camera_intro>();
-            ci.blackScreen = Tex();
+            ci.blackScreen = Tex(1, 1, "intro");
             ci.player = player;
 
             // Items at eye level straight ahead, one behind the other.
@@ -490,6 +500,9 @@ namespace Example
 
             zombie = Place(zombiePrefab, new Vector3(8, 0.9f, 25));
             zombie2 = Place(zombie2Prefab, new Vector3(-8, 0.9f, 25));
+            Zombies();
+            PlayerObjects();
+            Armoury();
         }
 
         static GameObject[] Pick(params string[] names)

@@ -101,8 +101,8 @@ namespace UnityEngine
             frameCount++;
         }
 
-        /// <summary>Calls a script method by name, as an animation event does.</summary>
-        public static void SendEvent(Component target, string method) { World.Send(target as MonoBehaviour, method); }
+        /// <summary>Calls a script method by name (with the event's argument, if any), as an animation event does.</summary>
+        public static void SendEvent(Component target, string method, object argument = null) { World.Send(target as MonoBehaviour, method, argument); }
     }
 
     internal static class World

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: immediate-mode GUI. Nothing is drawn: each control is recorded in
 // Host.gui with its screen rect, and a button or toggle reports a click when the left mouse button
-// goes up this frame inside it. Groups, scroll views and areas offset their controls; GUILayout
-// stacks controls top-down in its area.
+// goes up this frame inside it. Groups, scroll views and areas offset their controls (the mouse
+// wheel scrolls the scroll view under the cursor); GUILayout stacks controls top-down in its area.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,6 +115,11 @@ namespace UnityEngine
 
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
         {
+            // The mouse wheel over the view scrolls it: a notch down (axis -0.1) scrolls 60 pixels down.
+            float wheel = Input.GetAxis("Mouse ScrollWheel");
+            Rect screen = new Rect(position.x + offsets.Peek().x, position.y + offsets.Peek().y, position.width, position.height);
+            if (wheel != 0 && screen.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)))
+                scrollPosition.y = Mathf.Clamp(scrollPosition.y - wheel * 600, 0, Mathf.Max(0, viewRect.height - position.height));
             offsets.Push(offsets.Peek() + new Vector2(position.x - scrollPosition.x, position.y - scrollPosition.y));
             return scrollPosition;
         }

@@ -123,12 +123,6 @@ namespace UnityEngine
             return World.Live().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
         }
 
-        static bool Overlap(Collider a, Collider b)
-        {
-            Vector3 aMin = a.Min, aMax = a.Max, bMin = b.Min, bMax = b.Max;
-            return aMin.x < bMax.x && aMax.x > bMin.x && aMin.y < bMax.y && aMax.y > bMin.y && aMin.z < bMax.z && aMax.z > bMin.z;
-        }
-
         /// <summary>The nearest live collider in the mask that the ray enters within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -191,12 +185,15 @@ namespace UnityEngine
                 body.velocity = body.velocity * Mathf.Clamp01(1 - body.drag * dt);
             }
             List<Collider> colliders = All().ToList();
+            Vector3[] min = colliders.Select(c => c.Min).ToArray(), max = colliders.Select(c => c.Max).ToArray();
+            Transform[] roots = colliders.Select(c => c.transform.root).ToArray();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
+                    if (roots[i] == roots[j] || min[i].x >= max[j].x || max[i].x <= min[j].x || min[i].y >= max[j].y
+                        || max[i].y <= min[j].y || min[i].z >= max[j].z || max[i].z <= min[j].z) continue;
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.transform.root == b.transform.root || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     if (!World.overlaps.Contains((a, b))) Touch(a, b);
                 }

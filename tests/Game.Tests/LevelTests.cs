@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Points the user folder (HOME, so the documents folder) at a new temporary directory.</summary>
+    sealed class UserFolder : IDisposable
+    {
+        readonly string home = Environment.GetEnvironmentVariable("HOME"), docs = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
+        readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        public string Save { get { return Path.Combine(dir, "Documents", "Invention", "savedata.sav"); } }
+
+        public UserFolder()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", dir);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", null);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", docs);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    public class LevelTests
+    {
+        static string Scene { get { return SceneManager.GetActiveScene().name; } }
+        static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
+        static Inventory Inv { get { return Player.GetComponent<Inventory>(); } }
+        static string Held { get { return string.Join(",", Inv.getItems().Select(i => i.item_name)); } }
+        static string CameraClip { get { return Camera.main.GetComponent<AudioSource>().clip.name; } }
+
+        static string[] Repeat(string line, int n) { return Enumerable.Repeat(line, n).ToArray(); }
+
+        /// <summary>Uses the exit in sight: the sound now, the loading box and the new scene on the next frame.</summary>
+        static void Leave(string look, string to)
+        {
+            string from = Scene;
+            Play.Lines(look, "Use");
+            Assert.Equal("hatch_close", CameraClip);
+            Assert.Equal(from, Scene);
+            Play.Lines("");
+            Assert.Contains(Host.gui, g => g.kind == "Box" && g.text == "Loading");
+            Assert.Equal(to, Scene);
+            Assert.Equal(new Vector3(0, 0.9f, 0), Player.transform.position);
+        }
+
+        [Fact]
+        public void LevelExitsCarryThePlayerAndItsItemsOn()
+        {
+            using UserFolder folder = new UserFolder();
+            Play.Start();
+            Play.Lines("idle 2", "Use");
+            Item medkit = Inv.getItems().Single();
+            GameObject lying = Level.items[1];
+            Play.Lines("MouseX=-30");
+            Play.Lines(Repeat("LeftShift w", 50));
+            Leave("", "lab_02");
+            Assert.True(File.Exists(folder.Save));
+            Assert.True(lying == null);
+            Assert.True(medkit != null);
+            Leave("MouseX=60", "lab_03");
+            Leave("MouseX=60", "lab_04");
+
+            // lab_04's door wants the card: without it only the closed sound.
+            Play.Lines("MouseX=60", "Use", "", "");
+            Assert.Equal("door_close", CameraClip);
+            Assert.Equal("lab_04", Scene);
+            Play.Lines("MouseX=60", "Use", "MouseX=60", "Use", "");
+            Assert.Equal("lab_04_02", Scene);
+            Assert.Equal("Medkit,BlueCard", Held);
+
+            // lab_04_02's door opens by key only after the SOS panel; the card is used up.
+            Play.Lines(Repeat("d", 30));
+            Play.Lines(Repeat("w", 20));
+            Play.Lines("Use", "");
+            Assert.Equal("door_close", CameraClip);
+            Play.Lines(Repeat("s", 20));
+            Play.Lines(Repeat("a", 30));
+            Play.Lines("Use");
+            Play.Lines(Repeat("d", 30));
+            Play.Lines(Repeat("w", 20));
+            Play.Lines("Use", "");
+            Assert.Equal("lab_05", Scene);
+            Assert.Equal("Medkit", Held);
+            Leave("MouseX=-30", "island_02");
+            Leave("MouseX=-30", "lab_01");
+            Assert.Empty(Host.errors);
+        }
+
+        [Fact]
+        public void HelicopterStopsTimeFadesAndLoadsTheMenu()
+        {
+            Play.Start("island_02");
+            Play.Lines(Repeat("LeftShift w", 76));
+            Assert.Equal(1, Time.timeScale);
+            Play.Lines("LeftShift w");
+            Assert.Equal(0, Time.timeScale);
+            Assert.Equal(0, Player.GetComponent<FirstPersonController>().m_MouseLook.XSensitivity);
+            // The fade adds 0.005 a pass in floats: 201 passes reach alpha 1, the next one loads.
+            Play.Lines("idle 201");
+            Assert.DoesNotContain(Host.gui, g => g.text == "Loading...");
+            Assert.Equal("island_02", Scene);
+            Play.Lines("");
+            Assert.Contains(Host.gui, g => g.text == "Loading...");
+            Assert.Equal("0_menu", Scene);
+            Assert.Empty(Host.errors);
+        }
+
+        static Item Give(string name)
+        {
+            Item item = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs[name])).GetComponent<Item>();
+            Assert.True(Inv.addItem(item, -1, -1));
+            item.gameObject.SetActive(false);
+            return item;
+        }
+
+        static string Slot(Inventory.Cell c) { return c == null ? "-" : c.item.item_name; }
+
+        /// <summary>What a save must bring back: items, slots, ammo, stats, clips and the diary.</summary>
+        static string State()
+        {
+            PlayerController pc = Player.GetComponent<PlayerController>();
+            weapon_controller wc = Player.GetComponent<weapon_controller>();
+            PlayerDiary d = Player.GetComponent<PlayerDiary>();
+            return string.Join(",", Inv.getItems().Select(i => i.item_name + (i is Ammo a ? ":" + a.size : "")))
+                + " w=" + Slot(Inv.weapon) + " a=" + Slot(Inv.armor) + " h=" + Slot(Inv.helmet) + " q2=" + Slot(Inv.quick2)
+                + " drawn=" + wc.currentWeapon?.name + " armor=" + pc.armorItem?.item_name
+                + " stats=" + pc.hp.ToString("0.0") + "/" + pc.fulness.ToString("0.0")
+                + " clips=" + string.Join("/", wc.weapons.Select(w => w.clipSize))
+                + " diary=" + string.Join("", d.events.OrderBy(e => e.code).Concat(d.tasks.OrderBy(e => e.code)).Select(e => e.visible ? "+" : "-"));
+        }
+
+        [Fact]
+        public void SaveAndContinueRebuildTheSameGame()
+        {
+            using UserFolder folder = new UserFolder();
+            Play.Start();
+            Play.Lines("idle 2");
+            Item pistol = Give("Pistol"), armor = Give("Armor_1"), helmet = Give("Helmet_1"), medkit = Give("Medkit");
+            ((Ammo)Give("Ammo_9x19")).size = 17;
+            Give("Note");
+            Give("Diary");
+            Inv.clearCells(pistol);
+            Inv.weapon = new Inventory.Cell { item = pistol };
+            Inv.enableItem(pistol);
+            Inv.clearCells(armor);
+            Inv.armor = new Inventory.Cell { item = armor };
+            Inv.enableItem(armor);
+            Inv.clearCells(helmet);
+            Inv.helmet = new Inventory.Cell { item = helmet };
+            Inv.enableItem(helmet);
+            Inv.clearCells(medkit);
+            Inv.quick2 = new Inventory.Cell { item = medkit };
+            Play.Lines("idle 60");
+            PlayerController pc = Player.GetComponent<PlayerController>();
+            pc.hp = 55;
+            pc.energy = 44;
+            pc.fulness = 33;
+            Player.GetComponent<weapon_controller>().weapons[5].clipSize = 2;
+            Player.GetComponent<PlayerDiary>().tasks[2].visible = true;
+            GameBase.SaveGame();
+            string saved = State().Replace(",Diary", "");
+
+            Play.Lines("continue", "");
+            Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
+            Assert.Equal(saved, State());
+            Assert.InRange(Player.GetComponent<PlayerController>().energy, 44, 45);
+            Assert.Empty(Host.errors);
+
+            // Picked up, carried through an exit (which saves), then a fresh game continues it.
+            Play.Start();
+            Play.Lines("idle 2", "Use", "MouseX=-30");
+            Play.Lines(Repeat("LeftShift w", 50));
+            Play.Lines("Use", "");
+            Play.Lines("continue", "");
+            Assert.Equal("Medkit", Held);
+        }
+
+        [Fact]
+        public void ContinueWithoutASaveFileFails()
+        {
+            using UserFolder folder = new UserFolder();
+            Play.Start();
+            Play.Lines("continue", "");
+            Assert.IsAssignableFrom<IOException>(Host.errors.Single());
+            Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
+            Assert.Empty(Inv.getItems());
+        }
+    }
+}
