@@ -1,7 +1,8 @@
 // The host's part for the zombies: a zombie area to the right of the start of lab_01 (turn right,
-// walk toward +x). On the way: a dormant eating zombie that a zombie_enabler wakes, a zombie_instantiate
-// point, a lift switch (lab05_lift) that switches on a zombie_spawner with two SpawnPoints, and a
-// Door-tagged BasicDoor with an Animation-driven zombie (zombie_move) behind it.
+// walk toward +x). On the way: a dormant eating zombie that a zombie_enabler wakes, a
+// zombie_instantiate point, a lift switch (lab05_lift, on the left of the way) that switches on a
+// zombie_spawner with two SpawnPoints, and a Door-tagged BasicDoor with an Animation-driven zombie
+// (zombie_move + zombie_controller) behind it.
 using UnityEngine;
 
 namespace Example

@@ -12,6 +12,7 @@
 //   intro                the intro animation's event: camera_intro.PlaceActor
 //   splash               the splash's end: splash_screen.StartGame
 //   attack               the zombie attack animation's event: ZombieController.Attack on each zombie
+//                        playing its attack (an enabled one with the Attack flag set)
 //   event=Obj.method[:arg]  an animation event (the lifts', the vent's): the method, with its string
 //                        argument, on each script of the object named Obj
 //   continue             the main menu's Continue: the game starts afresh and the new player loads the save
@@ -22,7 +23,7 @@
 // After each frame it prints one status line:
 //   scene pos=(x,y,z) yaw=deg hp=.. energy=.. fulness=.. weapon=name clip/clips wear=(its item health)
 //   fov=(the main camera's, when narrowed) inv=[..] money=.. hint=".."
-//   kills=.. zombies=[name(x,z)health,..] (those within 15 of the player)
+//   kills=.. zombies=[name(x,z)health,..] (those within 25 of the player)
 // (with no player: the scene and its root objects) then, when the GUI drew any text or named
 // texture, a line "  gui: Kind "text" | ..." with each once; when clips were played at a point
 // (doors, switches) or audio sources started theirs, a line "  sounds: name ...". Application.Quit
@@ -108,7 +109,8 @@ namespace Example
                     foreach (camera_intro c in UnityEngine.Object.FindObjectsOfType<camera_intro>()) c.PlaceActor();
                     return;
                 case "attack":
-                    foreach (ZombieController z in UnityEngine.Object.FindObjectsOfType<ZombieController>()) z.Attack();
+                    foreach (ZombieController z in UnityEngine.Object.FindObjectsOfType<ZombieController>())
+                        if (z.enabled && z.GetComponent<Animator>().GetBool("Attack")) z.Attack();
                     return;
                 case "continue": Level.Continue(); return;
             }
@@ -159,14 +161,14 @@ namespace Example
             return s;
         }
 
-        /// <summary>" zombies=[name(x,z)health,..]" for the zombies within 15 of the player, or "".</summary>
+        /// <summary>" zombies=[name(x,z)health,..]" for the zombies within 25 of the player, or "".</summary>
         static string Zombies(Vector3 at)
         {
             List<string> near = new List<string>();
             foreach (GameObject z in GameObject.FindGameObjectsWithTag("Zombie"))
             {
                 Vector3 q = z.transform.position;
-                if (Vector3.Distance(q, at) > 15) continue;
+                if (Vector3.Distance(q, at) > 25) continue;
                 ZombieController a = z.GetComponent<ZombieController>();
                 zombie_controller b = z.GetComponent<zombie_controller>();
                 near.Add(z.name.Replace("(Clone)", "") + "(" + F(q.x) + "," + F(q.z) + ")" + (a != null ? a.health : b != null ? b.health : 0));

@@ -689,9 +689,11 @@ public class weapon_controller : MonoBehaviour {
 					Ray ray = Camera.main.ScreenPointToRay (new Vector3 (Screen.width / 2 + Random.Range (-currentWeapon.fireRadius, currentWeapon.fireRadius), Screen.height / 2 + Random.Range (-currentWeapon.fireRadius, currentWeapon.fireRadius), 0));
 					int rayDistance = 100;
 					// Each ray reaches 100 units against rayMask. Damage depends on the tag of the
-					// collider hit and is applied to the ZombieController on its root.
+					// collider hit and is applied to the ZombieController or zombie_controller on its
+					// root.
 					if (Physics.Raycast (ray, out hit, rayDistance, rayMask)) {
 						ZombieController zombieController = hit.collider.transform.root.gameObject.GetComponent<ZombieController> ();
+						zombie_controller zombie = hit.collider.transform.root.gameObject.GetComponent<zombie_controller> ();
 						switch (hit.collider.tag) {
 						case "zm_head":
 							GameObject bh;
@@ -701,6 +703,7 @@ public class weapon_controller : MonoBehaviour {
 								// for a hand and 10 for a leg.
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5); 
 							}
+							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5);
 							bh = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							bh.transform.up = hit.normal;
 							break;
@@ -709,6 +712,7 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 							}
+							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 							tr = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							tr.transform.up = hit.normal;
 							break;
@@ -717,6 +721,7 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4); 
 							}
+							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4);
 							kt = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							kt.transform.up = hit.normal;
 							break;
@@ -725,6 +730,7 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
 							}
+							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
 							zq = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							zq.transform.up = hit.normal;
 							break;
@@ -794,6 +800,7 @@ public class weapon_controller : MonoBehaviour {
 							hitPoint = coll.transform.position;
 							if (coll.transform.root.gameObject.tag == "Zombie") {
 								ZombieController zombieController = collCurrent.transform.root.gameObject.GetComponent<ZombieController> ();
+								zombie_controller zombie = collCurrent.transform.root.gameObject.GetComponent<zombie_controller> ();
 								// Each zombie part that hits wears the knife by the same formula
 								// as a shot. The head takes 5 times the damage, and the other
 								// tagged parts take full damage.
@@ -811,6 +818,7 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5); 
 									}
+									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5);
 									bh = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_body":
@@ -818,12 +826,14 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 									}
+									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									tr = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_hand":
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 									}
+									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									GameObject kt = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_leg":
@@ -831,6 +841,7 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
+									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									zq = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								}

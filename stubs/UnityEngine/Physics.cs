@@ -244,7 +244,9 @@ namespace UnityEngine
                 to.y = 0;
                 float left = to.magnitude - agent.stoppingDistance;
                 if (left <= 0) continue;
-                agent.transform.position = agent.transform.position + to.normalized * System.Math.Min(left, agent.speed * dt);
+                // It stops a hair inside stoppingDistance, so that remainingDistance <= stoppingDistance
+                // holds once it has arrived.
+                agent.transform.position = agent.transform.position + to.normalized * System.Math.Min(left + 1e-4f, agent.speed * dt);
             }
         }
     }

@@ -22,6 +22,14 @@ namespace Game.Tests
             Until(() => P.x >= x, "w LeftShift");
         }
 
+        /// <summary>Runs to a free corner of the level, (14, -14), and faces -z.</summary>
+        static void GoToCorner()
+        {
+            Play.Lines(Aim(new Vector3(14, 1.6f, -14)));
+            Until(() => new Vector2(P.x - 14, P.z + 14).magnitude < 0.21f, "w LeftShift");
+            Play.Lines(Aim(P + new Vector3(0, 0.7f, -10)));
+        }
+
         /// <summary>Plays the line frame by frame until the condition holds (at most 600 frames).</summary>
         static void Until(Func<bool> done, string line = "")
         {
@@ -118,7 +126,9 @@ namespace Game.Tests
         public void LyingZombieStandsUpOnSightAndAttackNeedsTheHeadRayToReachThePlayer()
         {
             Play.Start();
-            GameObject z = (GameObject)Object.Instantiate(Level.zombiePrefab, new Vector3(-13, 0.9f, 0), Quaternion.identity);
+            Random.InitState(1);
+            GoToCorner();
+            GameObject z = (GameObject)Object.Instantiate(Level.zombiePrefab, P + new Vector3(0, 0, -13), Quaternion.identity);
             ZombieController zc = z.GetComponent<ZombieController>();
             Animator anim = z.GetComponent<Animator>();
             NavMeshAgent agent = z.GetComponent<NavMeshAgent>();
@@ -128,14 +138,14 @@ namespace Game.Tests
             Assert.Contains("Lay", anim.triggers);
             Assert.False(agent.enabled || anim.GetBool("StandUp"));
             float hp = Pc.hp;
-            Play.Lines("attack");   // out of attackDistance
+            zc.Attack();   // the attack animation's event, out of attackDistance
             Assert.Equal(hp, Pc.hp);
 
-            Until(() => anim.GetBool("StandUp"), "a");   // walk left (-x) into findDistance
+            Until(() => anim.GetBool("StandUp"), "w");   // into findDistance
             Assert.True(agent.enabled);
             Assert.Equal(0, agent.speed);   // standing up this frame
             Until(() => anim.GetBool("Attack"));
-            GameObject wall = Wall((P + z.transform.position) / 2, new Vector3(0.1f, 4, 4));
+            GameObject wall = Wall((P + z.transform.position) / 2, new Vector3(0.3f, 4, 0.3f));
             Play.Lines("attack");
             Assert.Equal(hp, Pc.hp);
             Object.Destroy(wall);
@@ -191,19 +201,28 @@ namespace Game.Tests
         {
             Play.Start();
             Random.InitState(2);
-            GameObject z = (GameObject)Object.Instantiate(Level.zombie2Prefab, new Vector3(-16, 0.9f, 0), Quaternion.identity);
+            GoToCorner();
+            GameObject z = (GameObject)Object.Instantiate(Level.zombie2Prefab, P + new Vector3(0, 0, -16), Quaternion.identity);
             zombie_move m = z.GetComponent<zombie_move>();
             NavMeshAgent agent = z.GetComponent<NavMeshAgent>();
             Animation anim = z.GetComponent<Animation>();
             m.walkPeriod = 10;
             Play.Lines("");
             Assert.Equal(0, agent.speed);   // the start delay
-            Until(() => agent.hasPath);
-            Assert.InRange(Vector3.Distance(agent.destination, z.transform.position), 0.01f, 4 + 1.5f);   // a wander point
-            Assert.Equal(m.speed, agent.speed);
+            // It wanders to random points within 4 + stoppingDistance.
+            Until(() => agent.hasPath && Vector3.Distance(agent.destination, z.transform.position) > 2);
+            Vector3 at = z.transform.position;
+            Assert.True(Vector3.Distance(agent.destination, at) <= 4 + 1.5f);
+            Play.Lines("");
+            Assert.True(Vector3.Distance(agent.destination, z.transform.position) < Vector3.Distance(agent.destination, at));
+            Until(() => agent.speed == 0);   // there it stands until the next point
 
-            Until(() => m.player_visible, "a");   // walk left into findDistance
-            Assert.True(Vector3.Distance(P, z.transform.position) < m.findDistance);
+            m.useRaycast = true;   // it must also see the player from its head
+            GameObject wall = Wall(P + new Vector3(0, 0, -9), new Vector3(30, 4, 0.2f));
+            Until(() => Vector3.Distance(P, z.transform.position) < m.findDistance - 1, "w");
+            Assert.False(m.player_visible);
+            Object.Destroy(wall);
+            Until(() => m.player_visible);
             Assert.True(Vector3.Distance(agent.destination, P) < 0.2f);
             Play.Lines("");
             string[] chase = { "shamble", "run", "zombieRun", "walk" };
@@ -218,7 +237,7 @@ namespace Game.Tests
             for (hp = Pc.hp; Pc.hp < hp + 1 && frames < 200; frames++) { hp = Math.Min(hp, Pc.hp); Play.Lines(""); }
             Assert.InRange(frames, m.attack_interval, 200);   // the next blow comes attack_interval frames at the earliest
 
-            Until(() => !m.player_visible, "d LeftShift");   // run away beyond findDistance
+            Until(() => !m.player_visible, "s LeftShift");   // run away beyond findDistance
             Assert.True(Vector3.Distance(agent.destination, z.transform.position) < 0.1f);
             Assert.Empty(Host.errors);
         }
@@ -272,6 +291,7 @@ namespace Game.Tests
         public void EnablerNeedsTheHeadRayOrOnlyDistanceAndKeepsAShotDeadBodyLimp()
         {
             Play.Start();
+            Random.InitState(1);
             Arm();
             GameObject z = Level.sleeper;
             GameObject wall = Wall(new Vector3(12, 1, 1), new Vector3(0.2f, 4, 4));
@@ -321,10 +341,11 @@ namespace Game.Tests
             RunTo(26);
             Play.Lines("MouseX=-30", "Use", "");   // the lift switch on the left switches the spawner on
             zombie_spawner s = Level.spawner.GetComponent<zombie_spawner>();
+            int count = zombies().Length;
+            s.maxZombieCount = count + 1;   // one below the count: the wave still goes to every point
             Play.Lines("idle 52");
-            GameObject[] wave = zombies().Skip(before + 1).ToArray();
+            GameObject[] wave = zombies().Skip(count).ToArray();
             Assert.Equal(2, wave.Length);
-            Assert.Equal(s.maxZombieCount, zombies().Length);
             foreach (GameObject g in wave)
             {
                 Assert.Equal(45, g.transform.position.x, 0);
@@ -333,13 +354,13 @@ namespace Game.Tests
                 Assert.Equal(4, g.GetComponent<NavMeshAgent>().speed);
             }
             Play.Lines("idle 52");
-            Assert.Equal(s.maxZombieCount, zombies().Length);   // full: no wave
+            Assert.Equal(count + 2, zombies().Length);   // full: no wave
 
             s.maxZombieCount = 20;
             s.distanceSensitive = true;
             Level.spawner.transform.GetChild(0).position = P + new Vector3(5, 0, 0);   // too near
             Play.Lines("idle 52");
-            Assert.Equal(8, zombies().Length);
+            Assert.Equal(count + 3, zombies().Length);
             Assert.Empty(Host.errors);
         }
     }
