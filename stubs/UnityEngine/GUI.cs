@@ -13,7 +13,7 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Texture2D background;
-        public Color textColor = Color.black;
+        public Color textColor;
     }
 
     public class GUIStyle

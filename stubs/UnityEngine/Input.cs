@@ -77,9 +77,7 @@ namespace UnityEngine
     {
         public static bool visible = true;
         public static CursorLockMode lockState;
-        public static Texture2D texture;
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { Cursor.texture = texture; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class PlayerPrefs

@@ -155,7 +155,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
         public static Color blue { get { return new Color(0, 0, 1, 1); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
@@ -187,7 +186,7 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+        public Vector3 direction { get { return dir; } }
     }
 
     public struct RaycastHit
@@ -248,8 +247,6 @@ namespace UnityEngine
         internal static System.Random generator = new System.Random();
 
         public static void InitState(int seed) { generator = new System.Random(seed); }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
 
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 

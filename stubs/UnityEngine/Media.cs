@@ -60,8 +60,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
 
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0; }
-
         public void SetTrigger(string name) { triggers.Add(name); }
 
         public void CrossFade(string stateName, float transitionDuration) { state = stateName; }
@@ -184,9 +182,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
     public enum MaterialGlobalIlluminationFlags { None, RealtimeEmissive, BakedEmissive, EmissiveIsBlack }
@@ -196,13 +193,12 @@ namespace UnityEngine
         public MaterialGlobalIlluminationFlags globalIlluminationFlags;
         public readonly HashSet<string> keywords = new HashSet<string>();
         public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
 
         public void SetColor(string name, Color value) { colors[name] = value; }
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
+        public void SetFloat(string name, float value) { }
     }
 
     public class MeshRenderer : Component
