@@ -4,17 +4,13 @@ using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
     /// <summary>The inventory panel (issue 5), driven by typed keys and mouse lines through the example's level.</summary>
     public class InventoryTests
     {
-        static Inventory Inv { get { return Level.player.GetComponent<Inventory>(); } }
-        static PlayerController Pc { get { return Level.player.GetComponent<PlayerController>(); } }
-        static weapon_controller Wc { get { return Level.player.GetComponent<weapon_controller>(); } }
-        static PlayerDiary Diary { get { return Level.player.GetComponent<PlayerDiary>(); } }
-
         /// <summary>The mouse line token for the middle of a drawn rect.</summary>
         internal static string At(Rect r)
         {

@@ -7,6 +7,14 @@ namespace Game.Tests
     /// <summary>Drives the example as a player would: typed lines, and clicks on what the GUI drew.</summary>
     public static class Play
     {
+        public static PlayerController Pc { get { return Level.player.GetComponent<PlayerController>(); } }
+
+        public static Inventory Inv { get { return Level.player.GetComponent<Inventory>(); } }
+
+        public static weapon_controller Wc { get { return Level.player.GetComponent<weapon_controller>(); } }
+
+        public static PlayerDiary Diary { get { return Level.player.GetComponent<PlayerDiary>(); } }
+
         /// <summary>Builds the first level (or the named scene) quietly.</summary>
         public static void Start(string scene = "lab_01")
         {

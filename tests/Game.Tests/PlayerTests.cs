@@ -3,16 +3,13 @@ using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
     /// <summary>PlayerController: stats over time, damage and death, look and use, hints and help, Escape.</summary>
     public class PlayerTests
     {
-        static PlayerController Pc { get { return Level.player.GetComponent<PlayerController>(); } }
-
-        static Inventory Inv { get { return Level.player.GetComponent<Inventory>(); } }
-
         static bool Drawn(Texture t) { return Host.gui.Any(r => r.texture == t); }
 
         static bool Shown(string text) { return Host.gui.Any(r => r.text == text); }

@@ -5,14 +5,13 @@ using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
     /// <summary>The start: splash, intro, PlayerStart, movement with the weapon bob, and the HUD.</summary>
     public class StartTests
     {
-        static PlayerController Pc { get { return Level.player.GetComponent<PlayerController>(); } }
-
         static bool Drawn(Texture t) { return Host.gui.Any(r => r.texture == t); }
 
         [Fact]

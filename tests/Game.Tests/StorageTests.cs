@@ -2,6 +2,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 using static Game.Tests.InventoryTests;
 
 namespace Game.Tests
@@ -9,7 +10,6 @@ namespace Game.Tests
     /// <summary>Storage chests and traders (issue 6): the example's chest right of the start and trader left of it.</summary>
     public class StorageTests
     {
-        static Inventory Inv { get { return Level.player.GetComponent<Inventory>(); } }
         static Storage Chest { get { return Level.storage.GetComponent<Storage>(); } }
         static Storage Trader { get { return Level.trader.GetComponent<Storage>(); } }
 

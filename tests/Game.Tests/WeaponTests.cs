@@ -2,14 +2,13 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
     /// <summary>The weapons (issue 7): weapon items equipped from the Tab inventory, fired at the level.</summary>
     public class WeaponTests
     {
-        static Inventory Inv { get { return Level.player.GetComponent<Inventory>(); } }
-        static weapon_controller Wc { get { return Level.player.GetComponent<weapon_controller>(); } }
         static weapon_controller.Weapon W { get { return Wc.currentWeapon; } }
 
         // From the start, MouseX=-20/3 turns to yaw -20, past the items ahead and the armoury.

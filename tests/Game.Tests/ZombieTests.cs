@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -13,8 +14,6 @@ namespace Game.Tests
     public class ZombieTests
     {
         static Vector3 P { get { return Level.player.transform.position; } }
-        static PlayerController Pc { get { return Level.player.GetComponent<PlayerController>(); } }
-
         /// <summary>Turns to face +x (the zombie area) and runs until x passes the mark.</summary>
         static void RunTo(float x)
         {
