@@ -1,9 +1,11 @@
 /*
  * Moves the player. Each frame the "Horizontal" and "Vertical" axes walk it at m_WalkSpeed, or at
- * m_RunSpeed while LeftShift is held; Space jumps while grounded and gravity brings it down. speed
- * is this frame's horizontal speed, 0 standing still. m_MouseLook turns the player by "Mouse X" and
- * pitches the camera child by "Mouse Y"; PlayerController sets its sensitivities to 0 to stop mouse
- * look. While m_UseHeadBob is on, the camera bobs with the step; the lifts turn it off.
+ * m_RunSpeed while LeftShift is held and PlayerController.energy lasts: running spends m_RunCost
+ * energy a second (10, so a full bar of 100 lasts 10 seconds), and with none left the player walks.
+ * Space jumps while grounded and gravity brings it down. speed is this frame's horizontal speed, 0
+ * standing still. m_MouseLook turns the player by "Mouse X" and pitches the camera child by
+ * "Mouse Y"; PlayerController sets its sensitivities to 0 to stop mouse look. While m_UseHeadBob is
+ * on, the camera bobs with the step; the lifts turn it off.
  */
 using UnityEngine;
 
@@ -11,6 +13,7 @@ using UnityEngine;
 public class FirstPersonController : MonoBehaviour {
 	public float m_WalkSpeed = 5.0f;
 	public float m_RunSpeed = 10.0f;
+	public float m_RunCost = 10.0f;
 	public float m_JumpSpeed = 6.0f;
 	public float m_Gravity = 20.0f;
 	public bool m_UseHeadBob = true;
@@ -20,6 +23,7 @@ public class FirstPersonController : MonoBehaviour {
 	[HideInInspector] public float speed = 0.0f;
 
 	private CharacterController m_CharacterController;
+	private PlayerController m_Player;
 	private Transform m_Camera;
 	private Vector3 m_CameraPosition;
 	private float m_VerticalSpeed = 0.0f;
@@ -27,6 +31,7 @@ public class FirstPersonController : MonoBehaviour {
 
 	void Start() {
 		m_CharacterController = GetComponent<CharacterController>();
+		m_Player = GetComponent<PlayerController>();
 		for (int i = 0; i < transform.childCount; i++) {
 			if (transform.GetChild(i).GetComponent<Camera>() != null) {
 				m_Camera = transform.GetChild(i);
@@ -44,8 +49,12 @@ public class FirstPersonController : MonoBehaviour {
 		if (move.magnitude > 1) {
 			move = move.normalized;
 		}
-		move = move * (Input.GetKey(KeyCode.LeftShift) ? m_RunSpeed : m_WalkSpeed);
+		bool running = Input.GetKey(KeyCode.LeftShift) && m_Player.energy > 0;
+		move = move * (running ? m_RunSpeed : m_WalkSpeed);
 		speed = move.magnitude;
+		if (running && speed > 0) {
+			m_Player.energy = Mathf.Max(0.0f, m_Player.energy - m_RunCost * Time.deltaTime);
+		}
 
 		if (m_CharacterController.isGrounded) {
 			m_VerticalSpeed = Input.GetKeyDown(KeyCode.Space) ? m_JumpSpeed : 0.0f;

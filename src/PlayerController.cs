@@ -146,9 +146,9 @@ public class PlayerController : MonoBehaviour
             hp += fulness/10000f;
         }
         
-        // Stamina is only recovered here, never spent. It regains 0.15 per step while the
-        // controller is disabled or the player stands still, and 0.025 while moving slower than 7
-        // without Shift held. Running gives nothing.
+        // Stamina is recovered here and spent by FirstPersonController's run. It regains 0.15 per
+        // step while the controller is disabled or the player stands still, and 0.025 while moving
+        // slower than 7 without Shift held. Running gives nothing.
         if(!GetComponent<FirstPersonController>().enabled) {
             if(energy < maxEnergy) {
                 energy += 0.15f;
@@ -347,7 +347,8 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// Each armour piece adds strength times item_health/100, and the damage is divided by the
-    /// total. A total of zero or less counts as 1, so without armour the full damage applies.
+    /// total. A total below 1 counts as 1, so without armour the full damage applies and worn armour
+    /// never adds to it.
     /// Example: armour strength 2 at 50 health gives 1, a helmet of strength 1 at 100 health gives
     /// 1, so 10 damage removes 5 hp.
     /// </summary>
@@ -364,7 +365,7 @@ public class PlayerController : MonoBehaviour
         
         float totalArmor = armorDamage + helmetDamage;
         
-        if(totalArmor <= 0) {
+        if(totalArmor < 1) {
             totalArmor = 1.0f;
         }
 

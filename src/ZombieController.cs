@@ -187,7 +187,7 @@ public class ZombieController : MonoBehaviour
 
     void Update()
     {
-        if (anim != null)
+        if (anim != null && health > 0)
         {
             if (runable)
             {

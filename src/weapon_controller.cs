@@ -203,6 +203,7 @@ public class weapon_controller : MonoBehaviour {
 					} else {
 						currentWeapon.need = 0;
 							currentWeapon.reloading = false;
+							canChange = true;
 					}
 				}
 			} else {
@@ -281,29 +282,29 @@ public class weapon_controller : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Takes rounds from matching Ammo stacks in inventory order. The first stack holding at least
-	/// need pays need (one round for shotgun or grenade) and is destroyed if that empties it.
-	/// Smaller matching stacks met before it are destroyed whole. For example, need 10 with stacks
-	/// of 4 then 15 destroys the 4 and leaves the second at 5.
+	/// Takes rounds from matching Ammo stacks in inventory order: need rounds, or one for shotgun
+	/// or grenade. A stack holding fewer pays what it holds and is destroyed, and the rest comes
+	/// from the next. For example, need 10 with stacks of 4 then 15 destroys the 4 and leaves the
+	/// second at 9.
 	/// </summary>
 	void updateAmmo () {
 		Item[] items = null;
 		if (GetComponent<Inventory>() != null) {
 			items = GetComponent<Inventory>().findItem(Item.ItemType.Ammo);
 		}
+		int take = currentWeapon.need;
+		if (currentWeapon.type == weaponType.shotgun || currentWeapon.type == weaponType.grenade)
+			take = 1;
 		for (int i = 0; i < items.Length; i++) {
 			if (((Ammo)items [i]).ammoType == currentWeapon.ammoType) {
-				if (((Ammo)items[i]).size >= currentWeapon.need) {
-					if (currentWeapon.type == weaponType.shotgun || currentWeapon.type == weaponType.grenade) {
-						((Ammo)items[i]).size--;
-					} else {
-						((Ammo)items[i]).size -= currentWeapon.need;
-					}
+				if (((Ammo)items[i]).size >= take) {
+					((Ammo)items[i]).size -= take;
 					if (((Ammo)items[i]).size <= 0) {
 						GetComponent<Inventory>().destroyItem(((Ammo)items[i]));
 					}
 					break;
 				} else {
+					take -= ((Ammo)items[i]).size;
 					GetComponent<Inventory>().destroyItem(((Ammo)items[i]));
 				}
 				
@@ -408,6 +409,11 @@ public class weapon_controller : MonoBehaviour {
 		// Clicking Fire outside the inventory captures the cursor again, subject to lockCursor's
 		// own checks.
 		if (Input.GetButtonDown("Fire") && !GetComponent<Inventory>().opened) lockCursor ();
+		// Without the aimed weapon in hand, the view and the weapon camera come back.
+		if ((currentWeapon == null || currentWeapon.type != weaponType.sniper) && Camera.main.fieldOfView < 60.0f) {
+			Camera.main.fieldOfView = 60.0f;
+			GameObject.FindGameObjectWithTag ("WeaponCamera").GetComponent<Camera> ().enabled = true;
+		}
 		if (currentWeapon != null) {
 			// A time scale of 0 stops reloading and firing, so a paused game ignores these
 			// buttons.
@@ -600,7 +606,8 @@ public class weapon_controller : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Does nothing while canChange is false. The current weapon and disabled weapons are ignored.
+	/// Does nothing while canChange is false. The current weapon and disabled weapons are ignored,
+	/// and so is any other weapon while the current model still animates.
 	/// Passing null destroys the model and clears currentWeapon but leaves weaponIndex, so cycling
 	/// resumes from the same place.
 	/// </summary>
@@ -613,7 +620,7 @@ public class weapon_controller : MonoBehaviour {
 			check = true;
 		}
 		if (canChange) {
-			if (wpn != null && wpn != currentWeapon && wpn.enabled == true) {
+			if (wpn != null && wpn != currentWeapon && wpn.enabled == true && check) {
 				//новая пушка
 				if (currentModel != null) {
 					Destroy(currentModel.gameObject);

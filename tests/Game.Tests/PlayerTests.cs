@@ -27,16 +27,25 @@ namespace Game.Tests
             Assert.Equal(50 + 10 * 0.01f, Pc.hp, 2);
             Assert.Equal(50 + 10 * 0.15f, Pc.energy, 3);
 
-            // Walking gains 0.025 a step, running nothing, a disabled controller 0.15.
+            // Walking gains 0.025 a step, running spends 10 a second (0.2 a frame) until none is
+            // left and the player walks, a disabled controller gains 0.15.
             Play.Lines("w");
             float e = Pc.energy;
             Play.Lines("w", "w", "w", "w");
             Assert.Equal(e + 4 * 0.025f, Pc.energy, 3);
             Play.Lines("w LeftShift");
             e = Pc.energy;
+            float z = Level.player.transform.position.z;
             Play.Lines("w LeftShift", "w LeftShift");
-            Assert.Equal(e, Pc.energy, 3);
+            Assert.Equal(e - 2 * 0.2f, Pc.energy, 3);
+            Assert.Equal(z + 2 * 0.2f, Level.player.transform.position.z, 3);
+            Pc.energy = 0.1f;
+            z = Level.player.transform.position.z;
+            Play.Lines("w LeftShift", "w LeftShift");
+            Assert.Equal(0, Pc.energy);
+            Assert.Equal(z + 0.2f + 0.1f, Level.player.transform.position.z, 3);
             Level.player.GetComponent<FirstPersonController>().enabled = false;
+            e = Pc.energy;
             Play.Lines("w LeftShift", "w LeftShift");
             Assert.Equal(e + 2 * 0.15f, Pc.energy, 3);
 
@@ -75,11 +84,12 @@ namespace Game.Tests
             Assert.InRange(armor.item_health, 50 - 2.5f, 50 - 0.5f);
             Assert.InRange(helmet.item_health, 100 - 2.5f, 100 - 0.5f);
 
-            // Worn-out pieces count as no armour at all.
-            armor.item_health = helmet.item_health = 0;
+            // Worn pieces adding up to less than 1 count as 1, never as more damage; wear stops at 0.
+            armor.item_health = 20;
+            helmet.item_health = 0;
             Pc.applyDamage(10);
             Assert.Equal(75, Pc.hp, 3);
-            Assert.Equal(0, armor.item_health);
+            Assert.Equal(0, helmet.item_health);
 
             Pc.applyDamage(100);
             Pc.applyDamage(100);

@@ -75,13 +75,13 @@ namespace Game.Tests
             Assert.Equal("knife", W.name);
             Assert.Single(Object.FindObjectsOfType<Animation>(), a => a.name.EndsWith("_model(Clone)"));
 
-            Play.Lines("E", "");
+            Play.Lines("E", "idle 30");
             Assert.Equal("pistol", W.name);
-            Play.Lines("E", "");
+            Play.Lines("E", "idle 30");
             Assert.Equal("knife", W.name);
-            Play.Lines("Scroll=-1", "");
+            Play.Lines("Scroll=-1", "idle 30");
             Assert.Equal("pistol", W.name);
-            Play.Lines("Scroll=1", "");
+            Play.Lines("Scroll=1", "idle 30");
             Assert.Equal("knife", W.name);
             Play.Lines("Scroll=1", "idle 30");
             Assert.Equal("pistol", W.name);
@@ -246,6 +246,22 @@ namespace Game.Tests
             Play.Lines("idle 105");
             Assert.Equal("7/21", W.clipSize + "/" + W.clips);
             Assert.Equal("7 14", a.size + " " + b.size);
+
+            // A stack smaller than the reload pays what it holds and the next one the rest.
+            for (int i = 0; i < 3; i++) Play.Lines("Fire", "idle 3");
+            Play.Lines("Reload", "idle 105");
+            Assert.Equal(4, a.size);
+            for (int i = 0; i < 7; i++) Play.Lines("Fire", "idle 3");
+            Play.Lines("idle 115");
+            Assert.Equal("7/11", W.clipSize + "/" + W.clips);
+            Assert.True(a == null);
+
+            // Ammunition gone before the reload ends leaves the gun free to fire and switch.
+            Play.Lines("Fire", "idle 3", "Reload");
+            Inv.destroyItem(b);
+            Play.Lines("idle 80", "Fire", "");
+            Assert.Equal(5, W.clipSize);
+            Assert.True(Wc.canChange);
             Assert.Empty(Host.errors);
         }
 
@@ -283,7 +299,9 @@ namespace Game.Tests
             Equip(Give("Pistol"), 1);
             Equip(first);
             Assert.Equal("grenade 1/1", W.name + " " + W.clipSize + "/" + W.clips);
-            Play.Lines(Aim, "Fire", "idle 70");
+            // No switch while the throw plays.
+            Play.Lines(Aim, "Fire", "idle 30", "E", "idle 39");
+            Assert.Equal("grenade", W.name);
             Assert.Equal(0, Count("grenade_thrown"));
             Play.Lines("idle 5");
             Transform thrown = Object.FindObjectsOfType<GrenadeThrower>().Single().transform;
@@ -334,6 +352,12 @@ namespace Game.Tests
             Assert.Contains(Host.gui, g => g.text == "-/-");
             Play.Lines("Aim", "Aim");
             Assert.InRange(main.fieldOfView, 59.9f, 60);
+
+            // Switching away while aiming gives the view and the weapon camera back.
+            Play.Lines("E", "idle 30", "Aim", "Aim", "Aim", "Aim", "Aim E", "Aim");
+            Assert.Equal("knife", W.name);
+            Assert.InRange(main.fieldOfView, 59.9f, 60);
+            Assert.True(weapon.enabled);
             Assert.Empty(Host.errors);
         }
     }

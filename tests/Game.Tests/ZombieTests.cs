@@ -190,7 +190,10 @@ namespace Game.Tests
                 Assert.False(bone.isKinematic);
                 Assert.Equal(Level.ignoreLayer, bone.gameObject.layer);
             }
-            Play.Lines("idle 60");
+            Vector3 at = z.transform.position;   // shot dead while walking up, it moves no more
+            Play.Lines("idle 30");
+            Assert.Equal(at, z.transform.position);
+            Play.Lines("idle 30");
             Assert.True(z == null);
             Assert.Empty(Host.errors);
         }
