@@ -6,7 +6,7 @@
  * counting, lookup and removal all rely on that anchor. Moving an item takes two steps: a mouse
  * press lifts a Cell into drag and clears it from where it was, and a release over the backpack, a
  * slot, the storage grid or the drop bar places it. Update returns any leftover drag to the first
- * free backpack spot. When storage is set, the storage's own grid replaces the equipment panel,
+ * free spot of its owner. When storage is set, the storage's own grid replaces the equipment panel,
  * addItem charges money for goods bought from a trader, and hotkeys 1 to 4 use quick-slot items
  * and refill each slot from another item with the same name.
  */
@@ -675,7 +675,7 @@ public class Inventory :MonoBehaviour {
     private Vector2 mpos = new Vector2();
 
     /// <summary>
-    /// Handles the toggle key, returns an orphaned drag to the backpack, and runs the quick-slot
+    /// Handles the toggle key, returns an orphaned drag to its owner, and runs the quick-slot
     /// hotkeys 1 to 4.
     /// </summary>
     private void Update()
@@ -709,13 +709,15 @@ public class Inventory :MonoBehaviour {
             }
         }
 
-        // Whenever button 0 is not held and something is still being dragged, the item goes to the
-        // first free backpack spot. drag is cleared whether or not addItem found room.
+        // Whenever button 0 is not held and something is still being dragged, the item goes back to
+        // the first free spot of its owner: a storage's item to that storage, even after close()
+        // let go of it, and the player's own item to the backpack.
         if (Input.GetMouseButton(0)==false)
         {
             if (drag!=null)
             {
-                addItem(drag.item,-1,-1);
+                if (drag.item.owner != gameObject) drag.item.owner.GetComponent<Storage>().addItem(drag.item,-1,-1);
+                else addItem(drag.item,-1,-1);
                 drag = null;
             }
         }
@@ -1912,8 +1914,8 @@ public class Inventory :MonoBehaviour {
 
                                     // On a release over a free spot the item goes exactly there,
                                     // and otherwise to the storage's first free spot. If canDrop
-                                    // is false or the storage refuses, an item not owned by the
-                                    // storage returns to the backpack.
+                                    // is false or the storage refuses, the item returns to its
+                                    // owner: the backpack or this storage.
                                     if (Input.GetMouseButtonUp(0))
                                     {
                                         if (item_free)
@@ -1924,6 +1926,7 @@ public class Inventory :MonoBehaviour {
                                                 {
                                                     addItem(drag.item,-1,-1);
                                                 }
+                                                else storage.addItem(drag.item,-1,-1);
                                             }
 
                                             // storage_clear clears drag only after both loops. The
@@ -1941,6 +1944,7 @@ public class Inventory :MonoBehaviour {
                                                 {
                                                     addItem(drag.item,-1,-1);
                                                 }
+                                                else storage.addItem(drag.item,-1,-1);
                                             }
 
                                             storage_clear = true;
@@ -2112,8 +2116,8 @@ public class Inventory :MonoBehaviour {
 
                 // Drop bar under the backpack. Its label turns red while something is dragged over
                 // it, and a release drops the item into the world only if this object already owns
-                // it, so goods still owned by a storage cannot be dropped here. dropItem() falls
-                // back to the backpack when canDrop is false.
+                // it, so goods still owned by a storage go back to the storage instead. dropItem()
+                // falls back to the backpack when canDrop is false.
                 Rect b_r = new Rect(10, height - 45, inv_w + 20, 35);
                 Vector2 bs = Input.mousePosition;
                 bs = new Vector2(bs.x, height - bs.y);
@@ -2129,6 +2133,11 @@ public class Inventory :MonoBehaviour {
                         if (drag.item.owner == gameObject)
                         {
                             dropItem();
+                        }
+                        else
+                        {
+                            storage.addItem(drag.item,-1,-1);
+                            drag = null;
                         }
                     }
                 }

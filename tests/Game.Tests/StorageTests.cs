@@ -150,5 +150,36 @@ namespace Game.Tests
             Assert.Equal(110, Trader.money);
             Assert.Empty(Host.errors);
         }
+
+        [Fact]
+        public void AnItemThatNoTargetTakesGoesBackToItsStorageAndNothingChangesHandsUnpaid()
+        {
+            Play.Start();
+            Play.Lines("MouseX=-30", "Use", "");
+            Item shotgun = In(Trader, 4, 0), helmet = In(Trader, 2, 2);
+            Inv.money = 10;
+            Drag(Box(4, 0), "mouse=100,100");   // 250 is more than 10, released outside the panel
+            Assert.Same(shotgun, In(Trader, 4, 0));
+            Inv.money = 300;
+            foreach (string key in new[] { "Tab", "Escape", "Use" })
+            {
+                Play.Lines(Box(4, 0) + " lmb", "lmb " + key, "", "Use", "");   // closed while held, released, reopened
+                Assert.Same(shotgun, In(Trader, 4, 0));
+            }
+            Drag(Box(2, 2), At("Drop"));
+            Assert.Same(helmet, In(Trader, 2, 2));
+            Assert.Equal(300, Inv.money);
+            Assert.Equal(100, Trader.money);
+            Assert.Equal(0, Inv.getItemCount());
+
+            Play.Lines("Use", "", "MouseX=60", "Use", "");
+            Item candy = In(Chest, 1, 0);
+            candy.canDrop = false;   // the chest refuses it: over a free square and over a taken one
+            Drag(Box(1, 0), Box(7, 3));
+            Assert.Same(candy, In(Chest, 1, 0));
+            Drag(Box(1, 0), Box(2, 0));
+            Assert.Same(candy, In(Chest, 1, 0));
+            Assert.Empty(Host.errors);
+        }
     }
 }
