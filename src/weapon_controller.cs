@@ -710,7 +710,9 @@ public class weapon_controller : MonoBehaviour {
 								// for a hand and 10 for a leg.
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5); 
 							}
-							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5);
+							if (zombie != null) {
+								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5);
+							}
 							bh = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							bh.transform.up = hit.normal;
 							break;
@@ -719,7 +721,9 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 							}
-							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+							if (zombie != null) {
+								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+							}
 							tr = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							tr.transform.up = hit.normal;
 							break;
@@ -728,7 +732,9 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4); 
 							}
-							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4);
+							if (zombie != null) {
+								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4);
+							}
 							kt = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							kt.transform.up = hit.normal;
 							break;
@@ -737,7 +743,9 @@ public class weapon_controller : MonoBehaviour {
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
 							}
-							if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
+							if (zombie != null) {
+								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
+							}
 							zq = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
 							zq.transform.up = hit.normal;
 							break;
@@ -825,7 +833,9 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5); 
 									}
-									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5);
+									if (zombie != null) {
+										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5);
+									}
 									bh = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_body":
@@ -833,14 +843,18 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 									}
-									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									if (zombie != null) {
+										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									}
 									tr = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_hand":
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 									}
-									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									if (zombie != null) {
+										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									}
 									GameObject kt = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								case "zm_leg":
@@ -848,7 +862,9 @@ public class weapon_controller : MonoBehaviour {
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
-									if (zombie != null) zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									if (zombie != null) {
+										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
+									}
 									zq = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
 									break;
 								}
