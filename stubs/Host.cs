@@ -15,8 +15,6 @@ namespace UnityEngine
         public string text;
         public Texture texture;
         public Rect rect;
-
-        public override string ToString() { return kind + " " + (text ?? texture?.name) + " " + rect; }
     }
 
     public static class Host
@@ -34,7 +32,6 @@ namespace UnityEngine
         public static List<Exception> errors = new List<Exception>();
         public static bool echoLog = true;
         public static bool quit;
-        public static int frameCount;
 
         /// <summary>Clears the whole world, as a fresh start of the engine.</summary>
         public static void Reset()
@@ -51,7 +48,6 @@ namespace UnityEngine
             Input.Reset();
             scenes.Clear(); gui.Clear(); clipsAtPoint.Clear(); log.Clear(); errors.Clear();
             quit = false;
-            frameCount = 0;
             Time.Reset();
             PlayerPrefs.prefs.Clear();
             SceneManager.Reset();
@@ -98,7 +94,6 @@ namespace UnityEngine
             World.RunInvokes();
             World.FlushDestroys();
             World.LoadPendingScene();
-            frameCount++;
         }
 
         /// <summary>Calls a script method by name (with the event's argument, if any), as an animation event does.</summary>

@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-
         public void SetTrigger(string name) { triggers.Add(name); }
 
         public void CrossFade(string stateName, float transitionDuration) { state = stateName; }
@@ -146,7 +144,7 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public enum TextureFormat { ARGB32, RGB24, RGBA32 }
+    public enum TextureFormat { ARGB32 }
 
     public class Texture2D : Texture
     {
@@ -186,7 +184,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
-    public enum MaterialGlobalIlluminationFlags { None, RealtimeEmissive, BakedEmissive, EmissiveIsBlack }
+    public enum MaterialGlobalIlluminationFlags { None, RealtimeEmissive }
 
     public class Material : Object
     {

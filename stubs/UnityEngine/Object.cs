@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
 
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
@@ -47,8 +45,6 @@ namespace UnityEngine
         {
             return World.Live().SelectMany(g => g.components).OfType<T>().ToArray();
         }
-
-        public static Object Instantiate(Object original) { return World.Clone(original, null, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -134,7 +130,7 @@ namespace UnityEngine
 
         public Transform transform { get { return owner.transform; } }
 
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return owner.tag; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
 

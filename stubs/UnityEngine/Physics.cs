@@ -23,15 +23,13 @@ namespace UnityEngine
             }
         }
 
-        internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
-
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 
         internal Vector3 Min { get { return Center - Extents; } }
 
         internal Vector3 Max { get { return Center + Extents; } }
 
-        internal Vector3 Center { get { return transform.TransformPoint(LocalCenter); } }
+        internal Vector3 Center { get { return transform.position; } }
 
         internal Vector3 Extents
         {
@@ -47,33 +45,24 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
-
-        internal override Vector3 LocalCenter { get { return center; } }
 
         internal override Vector3 LocalSize { get { return size; } }
     }
 
     public class CapsuleCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2;
-
-        internal override Vector3 LocalCenter { get { return center; } }
 
         internal override Vector3 LocalSize { get { return new Vector3(radius * 2, System.Math.Max(height, radius * 2), radius * 2); } }
     }
 
     public class CharacterController : Collider
     {
-        public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2;
         public bool isGrounded;
-
-        internal override Vector3 LocalCenter { get { return center; } }
 
         internal override Vector3 LocalSize { get { return new Vector3(radius * 2, height, radius * 2); } }
 
@@ -112,8 +101,6 @@ namespace UnityEngine
         public Collider collider;
 
         public GameObject gameObject { get { return collider.gameObject; } }
-
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -153,7 +140,7 @@ namespace UnityEngine
                 Vector3 normal = Vector3.zero;
                 float sign = Get(ray.direction, axis) > 0 ? -1 : 1;
                 if (axis == 0) normal.x = sign; else if (axis == 1) normal.y = sign; else normal.z = sign;
-                hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near, normal = normal };
+                hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * near, normal = normal };
             }
             return hitInfo.collider != null;
         }

@@ -79,7 +79,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         /// <summary>Setting it turns the object by the shortest arc from world up to the value.</summary>
