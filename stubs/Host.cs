@@ -15,6 +15,7 @@ namespace UnityEngine
         public string text;
         public Texture texture;
         public Rect rect;
+        public Color color;
     }
 
     public static class Host

@@ -84,7 +84,7 @@ namespace UnityEngine
         {
             Vector2 offset = offsets.Count > 0 ? offsets.Peek() : Vector2.zero;
             Rect screen = new Rect(rect.x + offset.x, rect.y + offset.y, rect.width, rect.height);
-            Host.gui.Add(new GuiRecord { kind = kind, text = text, texture = texture, rect = screen });
+            Host.gui.Add(new GuiRecord { kind = kind, text = text, texture = texture, rect = screen, color = color });
             return screen;
         }
 

@@ -1,22 +1,13 @@
 using System;
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The diary's entries and notices, reading it, and notes (issue 8, jobs 1 to 3).</summary>
+    /// <summary>The diary's entries and notices, and reading it (issue 8, jobs 1 and 2; notes are read in InventoryTests).</summary>
     public class DiaryTests
     {
         static readonly string NL = Environment.NewLine;
 
         internal static PlayerDiary.DiaryCalendar Entry(PlayerDiary.DiaryCalendar[] list, int code) { return list.First(e => e.code == code); }
-
-        internal static bool Shown(string text) { return Host.gui.Any(g => g.text == text); }
-
-        /// <summary>"mouse=x,y" at the middle of a drawn rect (y up from the bottom).</summary>
-        internal static string At(Rect r) { return "mouse=" + (r.x + r.width / 2) + "," + (Screen.height - r.y - r.height / 2); }
 
         /// <summary>"mouse=x,y" inside the first cell of the last drawn image of an item (its middle may be a cell border).</summary>
         internal static string OnItem(string prefab)
@@ -30,7 +21,7 @@ namespace Game.Tests
         static void ClickButton(string text) { Click(Host.gui.Last(g => g.kind == "Button" && g.text == text)); }
 
         /// <summary>The last 24 by 24 close button the diary drew.</summary>
-        static void ClickClose() { Click(Host.gui.Last(g => g.kind == "Button" && g.text == "" && g.rect.width == 24)); }
+        internal static void ClickClose() { Click(Host.gui.Last(g => g.kind == "Button" && g.text == "" && g.rect.width == 24)); }
 
         [Fact]
         public void EnablingAnEntryShowsItsNoticeForItsCountdownWithOneSound()
@@ -112,31 +103,6 @@ namespace Game.Tests
             Assert.Contains(d.diaryClose, Host.clipsAtPoint);
             Play.Lines("idle 1");
             Assert.True(Shown("Inventory"));
-            Assert.Empty(Host.errors);
-        }
-
-        [Fact]
-        public void ANoteShowsOnItsPaperUntilTabOrItsCloseButton()
-        {
-            Play.Start();
-            PlayerDiary d = Level.player.GetComponent<PlayerDiary>();
-            const string text = "The lab is closed. Do not go down.";
-            Play.Lines("MouseX=60", "Use", "Tab", "idle 1");    // takes the note lying behind the start
-            string note = OnItem("Note");
-            Play.Lines(note + " rmb", "idle 1");
-            Assert.True(Shown(text));
-            Assert.Contains(Host.gui, g => g.texture == d.paper);
-            Assert.False(Shown("Inventory"));
-
-            Play.Lines("Tab", "idle 1");                        // Tab hides the note, the inventory stays
-            Assert.False(Shown(text));
-            Assert.True(Shown("Inventory"));
-
-            Play.Lines(note + " rmb", "idle 1");
-            ClickClose();
-            Play.Lines("idle 1");
-            Assert.False(Shown(text));
-            Assert.Equal("", d.note);
             Assert.Empty(Host.errors);
         }
     }

@@ -1,17 +1,9 @@
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
-
 namespace Game.Tests
 {
     public class DoorTests
     {
-        static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
-        static string Held { get { return string.Join(",", Player.GetComponent<Inventory>().getItems().Select(i => i.item_name)); } }
         static string[] Triggers(GameObject g) { return g.GetComponent<Animator>().triggers.ToArray(); }
         static string[] Triggers(lab_door d) { return Triggers(d.transform.parent.gameObject); }
-        static string[] Repeat(string line, int n) { return Enumerable.Repeat(line, n).ToArray(); }
 
         /// <summary>The sounds played at a point since the last call.</summary>
         static string Sounds()
@@ -97,7 +89,7 @@ namespace Game.Tests
             Play.Lines("idle 30");
             Assert.True(d.locked);
             Item card = ((GameObject)Object.Instantiate(Level.prefabs["BlueCard"])).GetComponent<Item>();
-            Player.GetComponent<Inventory>().addItem(card, -1, -1);
+            Inv.addItem(card, -1, -1);
             Play.Lines("");
             Assert.False(d.locked);
             d.onTrigger();

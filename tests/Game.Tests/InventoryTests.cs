@@ -1,22 +1,11 @@
-using System.Globalization;
-using System.Linq;
-using Example;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
-using static Game.Tests.Play;
+using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
 {
     /// <summary>The inventory panel (issue 5), driven by typed keys and mouse lines through the example's level.</summary>
     public class InventoryTests
     {
-        /// <summary>The mouse line token for the middle of a drawn rect.</summary>
-        internal static string At(Rect r)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "mouse={0},{1}", r.x + r.width / 2, Screen.height - r.y - r.height / 2);
-        }
-
         /// <summary>Backpack square (x, y): the squares are the drawn textures (inv_w + 2) / w_count wide, row by row.</summary>
         internal static string Pack(int x, int y)
         {
@@ -33,15 +22,6 @@ namespace Game.Tests
 
         /// <summary>Press over one place, release over another (two frames, as a player drags).</summary>
         internal static void Drag(string from, string to) { Play.Lines(from + " lmb", to); }
-
-        /// <summary>Puts a copy of a prefab into the backpack as a pickup does.</summary>
-        internal static Item Give(string name)
-        {
-            GameObject g = (GameObject)Object.Instantiate(Level.prefabs[name]);
-            Assert.True(Inv.addItem(g.GetComponent<Item>(), -1, -1));
-            Pc.deactivateItem(g);
-            return g.GetComponent<Item>();
-        }
 
         /// <summary>Turns to the chest, opens it, takes all and closes it: Canteen, Candy, Pills, Note, BlueCard, Ammo_556 in row 0.</summary>
         static void TakeChest()
@@ -214,11 +194,14 @@ namespace Game.Tests
             Play.Lines(Pack(3, 0) + " rmb", "");
             Assert.Equal("Лаборатория закрыта.", Diary.note);
             Assert.DoesNotContain(Host.gui, g => g.text == Strings.drop);   // the note hides the panel
+            Assert.True(Drawn(Diary.paper) && Shown("Лаборатория закрыта."));
             Play.Lines("Tab", "");
             PlayerPrefs.SetInt("Language", 0);
             Play.Lines(Pack(3, 0) + " rmb", "");
             Assert.Equal(((note)got[3]).note_text_en, Diary.note);
-            Play.Lines("Tab", "");
+            ClickClose();   // the note's close button
+            Assert.Equal("", Diary.note);
+            Play.Lines("");
             Play.Lines(Pack(1, 1) + " rmb", "");
             Assert.True(Diary.opened);
             Assert.NotNull(Inv.findCell(book));
@@ -280,7 +263,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TooltipsShowNameDescriptionAndStatsAndItemEventsReachTheirListeners()
+        public void TooltipsShowNameDescriptionAndStats()
         {
             Play.Start();
             Play.Lines("");
@@ -303,24 +286,6 @@ namespace Game.Tests
             Drag(Pack(2, 0), Slot(Inv.cell_armor));
             Play.Lines(Slot(Inv.cell_armor));   // an equipped item shows its tooltip too
             Assert.Contains(Host.gui, g => g.kind == "Box" && g.text.StartsWith("Armor_1" + nl));
-            Play.Lines("mouse=100,100", "Tab", "");
-
-            Item shotgun = Level.shotgunItem.GetComponent<Item>(), wrench = Level.wrenchItem.GetComponent<Item>();
-            lab_door door = Level.wrenchDoor.GetComponent<lab_door>();
-            Assert.True(Inv.addItem(shotgun, -1, -1));   // as a pickup does
-            Assert.Equal(Strings.shotgunHint, Pc.hint);
-            Pc.ShowHint("", 0);
-            Assert.True(Inv.addItem(wrench, -1, -1));
-            Assert.Equal(Strings.pressTab, Pc.hint);
-            Pc.deactivateItem(shotgun.gameObject);
-            Pc.deactivateItem(wrench.gameObject);
-            Assert.True(door.locked);
-            Play.Lines("Tab", "");
-            Inventory.Cell at = Anchor(wrench);
-            Drag(Pack(at.x, at.y), Slot(Inv.cell_weapon, 0));
-            Assert.False(door.locked);   // OnActivate
-            Drag(Slot(Inv.cell_weapon, 0), Pack(7, 7));
-            Assert.True(door.locked);   // OnDeactivate
             Assert.Empty(Host.errors);
         }
     }

@@ -1,10 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
-using Example;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
 
 namespace Game.Tests
 {
@@ -13,7 +9,8 @@ namespace Game.Tests
     {
         readonly string home = Environment.GetEnvironmentVariable("HOME"), docs = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
         readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        public string Save { get { return Path.Combine(dir, "Documents", "Invention", "savedata.sav"); } }
+        /// <summary>The save files the game wrote under the scratch HOME.</summary>
+        public string[] Saves { get { return Directory.GetFiles(dir, "savedata.sav", SearchOption.AllDirectories); } }
 
         public UserFolder()
         {
@@ -33,12 +30,7 @@ namespace Game.Tests
     public class LevelTests
     {
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
-        static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
-        static Inventory Inv { get { return Player.GetComponent<Inventory>(); } }
-        static string Held { get { return string.Join(",", Inv.getItems().Select(i => i.item_name)); } }
         static string CameraClip { get { return Camera.main.GetComponent<AudioSource>().clip.name; } }
-
-        static string[] Repeat(string line, int n) { return Enumerable.Repeat(line, n).ToArray(); }
 
         /// <summary>Uses the exit in sight: the sound now, the loading box and the new scene on the next frame.</summary>
         static void Leave(string look, string to)
@@ -64,7 +56,7 @@ namespace Game.Tests
             Play.Lines("MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
             Leave("", "lab_02");
-            Assert.True(File.Exists(folder.Save));
+            Assert.Single(folder.Saves);
             Assert.True(lying == null);
             Assert.True(medkit != null);
             Leave("MouseX=60", "lab_03");
@@ -113,14 +105,6 @@ namespace Game.Tests
             Assert.Contains(Host.gui, g => g.text == "Loading...");
             Assert.Equal("0_menu", Scene);
             Assert.Empty(Host.errors);
-        }
-
-        static Item Give(string name)
-        {
-            Item item = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs[name])).GetComponent<Item>();
-            Assert.True(Inv.addItem(item, -1, -1));
-            item.gameObject.SetActive(false);
-            return item;
         }
 
         static string Slot(Inventory.Cell c) { return c == null ? "-" : c.item.item_name; }

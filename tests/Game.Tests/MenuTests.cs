@@ -1,8 +1,4 @@
-using System.Linq;
-using Example;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
 using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
@@ -148,7 +144,7 @@ namespace Game.Tests
 
             // From its trigger, with a pause over it: Continue leaves the help holding the game.
             Play.Lines("Tab", "MouseX=60");
-            Play.Lines(Enumerable.Repeat("w", 160).ToArray());
+            Play.Lines(Repeat("w", 160));
             Assert.True(help.enabled);
             Play.Lines("Escape", "idle 1");
             Assert.True(Shown("PAUSE") && !Shown("Close"));

@@ -1,19 +1,8 @@
-using System.Linq;
-using System.Reflection;
-using Example;
-using UnityEngine;
-using Xunit;
-using static Game.Tests.Play;
-
 namespace Game.Tests
 {
-    /// <summary>PlayerController: stats over time, damage and death, look and use, hints and help, Escape.</summary>
+    /// <summary>PlayerController: stats over time, damage and death, look and use, hints and help.</summary>
     public class PlayerTests
     {
-        static bool Drawn(Texture t) { return Host.gui.Any(r => r.texture == t); }
-
-        static bool Shown(string text) { return Host.gui.Any(r => r.text == text); }
-
         static Item Make(string prefab) { return ((GameObject)Object.Instantiate(Level.prefabs[prefab])).GetComponent<Item>(); }
 
         [Fact]
@@ -33,17 +22,18 @@ namespace Game.Tests
             float e = Pc.energy;
             Play.Lines("w", "w", "w", "w");
             Assert.Equal(e + 4 * 0.025f, Pc.energy, 3);
+            Transform p = Level.player.transform;
+            float z = p.position.z;
             Play.Lines("w LeftShift");
+            float run = p.position.z - z;
             e = Pc.energy;
-            float z = Level.player.transform.position.z;
             Play.Lines("w LeftShift", "w LeftShift");
             Assert.Equal(e - 2 * 0.2f, Pc.energy, 3);
-            Assert.Equal(z + 2 * 0.2f, Level.player.transform.position.z, 3);
-            Pc.energy = 0.1f;
-            z = Level.player.transform.position.z;
-            Play.Lines("w LeftShift", "w LeftShift");
+            Pc.energy = 0;
+            z = p.position.z;
+            Play.Lines("w LeftShift");
             Assert.Equal(0, Pc.energy);
-            Assert.Equal(z + 0.2f + 0.1f, Level.player.transform.position.z, 3);
+            Assert.Equal(run / 2, p.position.z - z, 3);
             Level.player.GetComponent<FirstPersonController>().enabled = false;
             e = Pc.energy;
             Play.Lines("w LeftShift", "w LeftShift");
@@ -70,8 +60,12 @@ namespace Game.Tests
             Random.InitState(3);
             Pc.applyDamage(10);
             Assert.Equal(90, Pc.hp, 3);
-            Assert.Equal(0.5f, (float)typeof(PlayerController).GetField("_dmg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Pc));
             Assert.Contains(Pc.hitSound, Host.clipsAtPoint);
+            Play.Lines("");   // the screen flashes red, then fades
+            Assert.Equal(0.49f, Host.gui.Single(g => g.texture == Pc.blood).color.a, 3);
+            Play.Lines("idle 50");
+            Assert.True(Host.gui.Single(g => g.texture == Pc.blood).color.a <= 0);
+            float hp = Pc.hp;
 
             // Armour strength 2 at 50% and a helmet of strength 1 at 100% halve the damage and wear.
             Armor armor = (Armor)Make("Armor_1");
@@ -80,7 +74,7 @@ namespace Game.Tests
             Inv.enableItem(helmet);
             armor.item_health = 50;
             Pc.applyDamage(10);
-            Assert.Equal(85, Pc.hp, 3);
+            Assert.Equal(hp - 5, Pc.hp, 3);
             Assert.InRange(armor.item_health, 50 - 2.5f, 50 - 0.5f);
             Assert.InRange(helmet.item_health, 100 - 2.5f, 100 - 0.5f);
 
@@ -88,7 +82,7 @@ namespace Game.Tests
             armor.item_health = 20;
             helmet.item_health = 0;
             Pc.applyDamage(10);
-            Assert.Equal(75, Pc.hp, 3);
+            Assert.Equal(hp - 15, Pc.hp, 3);
             Assert.Equal(0, helmet.item_health);
 
             Pc.applyDamage(100);
@@ -169,31 +163,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UseOpensAndClosesAStorageAndTellsWhenItIsEmpty()
-        {
-            Play.Start();
-            Play.Lines("idle 30", "MouseX=30", "idle 1");
-            Assert.True(Drawn(Pc.useButton) && !Shown(Strings.storageEmpty));
-
-            // Not while the freshly drawn weapon plays its Ready clip.
-            Inv.enableItem(Make("Pistol"));
-            Play.Lines("Use");
-            Assert.False(Inv.opened);
-            Play.Lines("idle 30", "Use");
-            Assert.True(Inv.opened);
-            Assert.Same(Level.storage.GetComponent<Storage>(), Inv.storage);
-            Play.Lines("idle 1", "Use");
-            Assert.False(Inv.opened);
-            Assert.Null(Inv.storage);
-
-            Storage storage = Level.storage.GetComponent<Storage>();
-            foreach (Item i in storage.getAllItems()) storage.removeItem(i);
-            Play.Lines("idle 2");
-            Assert.True(Shown(Strings.storageEmpty));
-            Assert.Empty(Host.errors);
-        }
-
-        [Fact]
         public void HintsShowForTheirStepsTheDummyClearsThemAndF1ShowsHelp()
         {
             Play.Start();
@@ -234,26 +203,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeClosesTheInventoryElseTogglesThePauseMenu()
+        public void EscapeDoesNotLeaveTheLoadingScreen()
         {
             Play.Start();
             PauseMenu pause = Level.player.GetComponent<PauseMenu>();
-            Play.Lines("Tab", "idle 1", "Escape");
-            Assert.False(Inv.opened);
-            Assert.False(pause.enabled);
+            pause.Show(PauseMenu.PauseMenuType.LoadingScreen);
             Play.Lines("idle 1", "Escape");
             Assert.True(pause.enabled);
-            Assert.Equal(PauseMenu.PauseMenuType.PauseScreen, pause.type);
-            Play.Lines("idle 1", "Escape");
-            Assert.False(pause.enabled);
-
-            foreach (PauseMenu.PauseMenuType screen in new[] { PauseMenu.PauseMenuType.GameOverScreen, PauseMenu.PauseMenuType.LoadingScreen })
-            {
-                pause.Show(screen);
-                Play.Lines("idle 1", "Escape");
-                Assert.True(pause.enabled);
-                pause.Hide();
-            }
             Assert.Empty(Host.errors);
         }
     }

@@ -1,19 +1,12 @@
 using System;
 using System.IO;
-using System.Linq;
-using Example;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
-using static Game.Tests.Play;
 
 namespace Game.Tests
 {
     /// <summary>The start: splash, intro, PlayerStart, movement with the weapon bob, and the HUD.</summary>
     public class StartTests
     {
-        static bool Drawn(Texture t) { return Host.gui.Any(r => r.texture == t); }
-
         [Fact]
         public void SplashShowsThePictureOnTheFirstRunOnlyAndStartsTheGameOtherwise()
         {
@@ -113,13 +106,14 @@ namespace Game.Tests
             Transform holder = UnityEngine.Object.FindObjectsOfType<WeaponBob>()[0].transform;
             Vector3 rest = holder.localPosition;
             Play.Lines("w");
-            Assert.Equal(0.1f, p.position.z, 3);
+            float walk = p.position.z;
             Play.Lines("w LeftShift");
-            Assert.Equal(0.3f, p.position.z, 3);
+            Assert.True(walk > 0 && p.position.z - walk > walk);   // running covers more ground
             Play.Lines("d");
-            Assert.Equal(0.1f, p.position.x, 3);
+            Assert.Equal(walk, p.position.x, 3);
+            float z = p.position.z;
             Play.Lines("s", "a");
-            Assert.Equal(0.2f, p.position.z, 3);
+            Assert.Equal(z - walk, p.position.z, 3);
             Assert.Equal(0, p.position.x, 3);
             Assert.NotEqual(rest, holder.localPosition);
 
@@ -146,7 +140,6 @@ namespace Game.Tests
         {
             Play.Start();
             HUD hud = Level.player.GetComponent<HUD>();
-            Inventory inv = Level.player.GetComponent<Inventory>();
             Pc.hp = 50;
             Pc.energy = 25;
             Play.Lines("idle 1");
@@ -161,7 +154,7 @@ namespace Game.Tests
             Item armor = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Armor_1"])).GetComponent<Item>();
             Item helmet = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Helmet_1"])).GetComponent<Item>();
             Item pistol = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Pistol"])).GetComponent<Item>();
-            foreach (Item i in new[] { armor, helmet, pistol }) inv.enableItem(i);
+            foreach (Item i in new[] { armor, helmet, pistol }) Inv.enableItem(i);
             armor.item_health = 19.9f;
             helmet.item_health = 20;
             pistol.item_health = 5;
@@ -174,12 +167,12 @@ namespace Game.Tests
             Assert.False(Drawn(hud.healthBar));
             Play.Lines("idle 2");
             Assert.True(Drawn(hud.healthBar));
-            inv.enableItem(((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Diary"])).GetComponent<Item>());
+            Inv.enableItem(((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Diary"])).GetComponent<Item>());
             Play.Lines("idle 1");
             Assert.False(Drawn(hud.healthBar));
             Level.player.GetComponent<PlayerDiary>().closeDiary();
             Play.Lines("idle 30", "MouseX=30", "Use", "idle 1");
-            Assert.Same(Level.storage.GetComponent<Storage>(), inv.storage);
+            Assert.Same(Level.storage.GetComponent<Storage>(), Inv.storage);
             Assert.False(Drawn(hud.healthBar) || Drawn(hud.armorLow));
             Assert.Empty(Host.errors);
         }

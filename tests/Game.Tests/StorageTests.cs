@@ -1,8 +1,3 @@
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
-using static Game.Tests.Play;
 using static Game.Tests.InventoryTests;
 
 namespace Game.Tests
@@ -50,10 +45,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UseOpensTheStorageViewAndUseOrTabClosesIt()
+        public void UseOpensTheStorageViewAndUseOrTabClosesItAndAnEmptyOneSaysSo()
         {
             Play.Start();
+            Give("Pistol").activate(true);
             Play.Lines("MouseX=30", "Use", "");
+            Assert.False(Inv.opened);   // not while the freshly drawn weapon plays its Ready clip
+            Play.Lines("idle 30", "Use", "");
             Assert.True(Inv.opened);
             Assert.Same(Chest, Inv.storage);
             Assert.Null(Level.storage.GetComponent<Hightlighter>());
@@ -67,6 +65,12 @@ namespace Game.Tests
             Assert.Null(Inv.storage);
             Play.Lines("Tab", "");   // the plain inventory again
             Assert.Contains(Host.gui, g => g.texture == Inv.cell_helmet);
+
+            Play.Lines("Tab", "");
+            Assert.False(Shown(Strings.storageEmpty));
+            foreach (Item i in Chest.getAllItems()) Chest.removeItem(i);
+            Play.Lines("idle 2");
+            Assert.True(Shown(Strings.storageEmpty));
             Assert.Empty(Host.errors);
         }
 

@@ -1,8 +1,4 @@
 using System;
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
 using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
@@ -13,9 +9,7 @@ namespace Game.Tests
     {
         static readonly string NL = Environment.NewLine;
 
-        static void Walk(int frames) { Play.Lines(Enumerable.Repeat("w", frames).ToArray()); }
-
-        static PlayerDiary Diary() { return GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerDiary>(); }
+        static void Walk(int frames) { Play.Lines(Play.Repeat("w", frames)); }
 
         [Fact]
         public void SceneStartScriptsMoveTheDiaryToTheNextTaskAndRemoveThemselves()
@@ -27,7 +21,7 @@ namespace Game.Tests
             {
                 Play.Start(s.scene);
                 Play.Lines("idle 1");
-                PlayerDiary d = Diary();
+                PlayerDiary d = Play.Diary;
                 Assert.False(Entry(d.tasks, s.done).first);
                 Assert.Equal(new[] { s.next }, d.tasks.Where(e => e.visible).Select(e => e.code));
                 Assert.Equal(s.evt, d.events.Where(e => e.visible).Select(e => e.code).SingleOrDefault());
@@ -41,7 +35,7 @@ namespace Game.Tests
         public void GoToLabTheFirstZombiesDeathAndTheSosPanelMoveTheDiaryOn()
         {
             Play.Start();
-            PlayerDiary d = Diary();
+            PlayerDiary d = Play.Diary;
             Play.Lines("intro", "MouseX=60");
             Walk(60);                                           // into go_to_lab behind the start
             Assert.False(Entry(d.tasks, 1).first);
@@ -56,7 +50,7 @@ namespace Game.Tests
             Assert.True(Entry(d.tasks, 3).visible);
 
             Play.Start("lab_04_02");
-            d = Diary();
+            d = Play.Diary;
             Material glow = Level.sos.GetComponent<MeshRenderer>().materials[0];
             Play.Lines("Use", "idle 1");                        // the SOS panel straight ahead
             Assert.True(Level.sosDoor.GetComponent<lab_04_02_lab_05>().unlockByKey);
@@ -72,23 +66,22 @@ namespace Game.Tests
         public void HintTriggersAndFirstPickupsShowTheirHint()
         {
             Play.Start();
-            PlayerController pc = Level.player.GetComponent<PlayerController>();
             Walk(70);                                           // forward into run_hint
-            Assert.Equal(Strings.runHelp, pc.hint);
+            Assert.Equal(Strings.runHelp, Pc.hint);
             Assert.True(Shown(Strings.runHelp));
             Assert.True(Level.hint == null);
             Play.Lines("MouseX=60");
             Walk(115);                                          // back past the start into jump_hint
-            Assert.Equal(Strings.jumpHelp, pc.hint);
+            Assert.Equal(Strings.jumpHelp, Pc.hint);
             Assert.True(Level.jumpHint == null);
             Walk(65);
             Play.Lines("Use");                                  // the wrench
-            Assert.Equal(Strings.pressTab, pc.hint);
+            Assert.Equal(Strings.pressTab, Pc.hint);
             Walk(20);
-            pc.hint = "";
+            Pc.hint = "";
             Play.Lines("Use");                                  // the shotgun
-            Assert.Equal("Wrench,Shotgun", string.Join(",", Level.player.GetComponent<Inventory>().getItems().Select(i => i.item_name_en)));
-            Assert.Equal(Strings.shotgunHint, pc.hint);
+            Assert.Equal("Wrench,Shotgun", string.Join(",", Inv.getItems().Select(i => i.item_name_en)));
+            Assert.Equal(Strings.shotgunHint, Pc.hint);
             Assert.Empty(Host.errors);
         }
 
@@ -96,22 +89,20 @@ namespace Game.Tests
         public void TheWrenchKeysItsDoorWhileEquippedAndHintsOnlyOnItsFirstTake()
         {
             Play.Start();
-            PlayerController pc = Level.player.GetComponent<PlayerController>();
-            Inventory inv = Level.player.GetComponent<Inventory>();
             lab_door door = Level.wrenchDoor.GetComponent<lab_door>();
             Play.Lines("MouseX=60");
             Walk(115);
             Play.Lines("Use", "Tab", "idle 1");
-            Assert.Equal(Strings.pressTab, pc.hint);
-            pc.hint = "";
-            string wrench = OnItem("Wrench"), slot = At(Host.gui.First(g => g.texture == inv.cell_weapon).rect);
+            Assert.Equal(Strings.pressTab, Pc.hint);
+            Pc.hint = "";
+            string wrench = OnItem("Wrench"), slot = At(Host.gui.First(g => g.texture == Inv.cell_weapon).rect);
             Play.Lines(wrench + " lmb", slot + " lmb", slot);   // drag into the weapon slot
-            Assert.Equal(Level.wrenchItem.GetComponent<Item>(), inv.weapon.item);
+            Assert.Equal(Level.wrenchItem.GetComponent<Item>(), Inv.weapon.item);
             Assert.False(door.locked);
             Play.Lines(slot + " lmb", wrench + " lmb", wrench); // and back to the backpack
-            Assert.Null(inv.weapon);
+            Assert.Null(Inv.weapon);
             Assert.True(door.locked);
-            Assert.Equal("", pc.hint);                          // taken again: no hint
+            Assert.Equal("", Pc.hint);                          // taken again: no hint
             Assert.Empty(Host.errors);
         }
 

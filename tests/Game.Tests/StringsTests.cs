@@ -1,6 +1,3 @@
-using UnityEngine;
-using Xunit;
-
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests

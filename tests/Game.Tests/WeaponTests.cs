@@ -1,9 +1,3 @@
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
-using static Game.Tests.Play;
-
 namespace Game.Tests
 {
     /// <summary>The weapons (issue 7): weapon items equipped from the Tab inventory, fired at the level.</summary>
@@ -15,15 +9,6 @@ namespace Game.Tests
         const string Aim = "MouseX=-6.6666667";
         // The point 4 ahead at eye level then.
         static readonly Vector3 aimed = new Vector3(-1.3681f, 1.6f, 3.7588f);
-
-        /// <summary>An item of the level's prefab, put into the backpack as a pickup does.</summary>
-        static Item Give(string name)
-        {
-            Item item = ((GameObject)Object.Instantiate(Level.prefabs[name])).GetComponent<Item>();
-            Assert.True(Inv.addItem(item, -1, -1));
-            item.gameObject.SetActive(false);
-            return item;
-        }
 
         /// <summary>A point just inside the n-th texture drawn this frame, as a mouse token.</summary>
         static string Spot(Texture t, int n = 0)

@@ -1,10 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
-using Example;
-using UnityEngine;
-using Xunit;
-using static Game.Tests.Play;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
