@@ -487,16 +487,10 @@ namespace Example
             hint.AddComponent<run_hint>();
 
             // The door leaf is the child; its Animator is on the parent frame.
-            doorFrame = new GameObject("lab_door_frame");
-            doorFrame.transform.position = new Vector3(0, 0, 10);
-            doorFrame.AddComponent<Animator>();
-            door = Child(doorFrame, "lab_door", new Vector3(0, 1.25f, 0));
-            Box(door, new Vector3(2, 2.5f, 0.2f));
-            lab_door d = door.AddComponent<lab_door>();
-            d.openSound = Clip("door_open", 1);
-            d.closeSound = Clip("door_close", 1);
-            d.lockedSound = Clip("door_locked");
+            lab_door d = Door("lab_door", new Vector3(0, 0, 10));
             d.lockedMessage = "Locked";
+            door = d.gameObject;
+            doorFrame = door.transform.parent.gameObject;
 
             zombie = Place(zombiePrefab, new Vector3(8, 0.9f, 25));
             zombie2 = Place(zombie2Prefab, new Vector3(-8, 0.9f, 25));
