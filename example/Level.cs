@@ -263,7 +263,20 @@ namespace Example
             holder.AddComponent<AudioSource>();
             holder.AddComponent<WeaponBob>();
 
+            // PlayerDiary comes before PlayerController, so that its Start reverses the inspector's
+            // lists before PlayerController's Start loads a save, whose lists are in shown order.
             GUISkin skin = new GUISkin();
+            PlayerDiary diary = p.AddComponent<PlayerDiary>();
+            diary.diaryBackground = Tex(1024, 600, "diary");
+            diary.closeButton = diary.closeButtonHov = Tex(24, 24);
+            diary.label = diary.label_hov = diary.label_pressed = Tex(128, 32);
+            diary.paper = Tex(400, 560, "paper");
+            diary.skin = skin;
+            diary.diaryClose = Clip("diary_close");
+            diary.addEvent = Clip("diary_add");
+            diary.events = Entries("Event", 5);
+            diary.tasks = Entries("Task", 10);
+
             PlayerController pc = p.AddComponent<PlayerController>();
             pc.mask = ~((1 << playerLayer) | (1 << ignoreLayer));
             pc.skin = skin;
@@ -303,17 +316,6 @@ namespace Example
             wc.itemPickup = Clip("item_pickup");
             wc.weapons = Weapons(holder.transform);
             WeaponPrefabs(wc);
-
-            PlayerDiary diary = p.AddComponent<PlayerDiary>();
-            diary.diaryBackground = Tex(1024, 600, "diary");
-            diary.closeButton = diary.closeButtonHov = Tex(24, 24);
-            diary.label = diary.label_hov = diary.label_pressed = Tex(128, 32);
-            diary.paper = Tex(400, 560, "paper");
-            diary.skin = skin;
-            diary.diaryClose = Clip("diary_close");
-            diary.addEvent = Clip("diary_add");
-            diary.events = Entries("Event", 5);
-            diary.tasks = Entries("Task", 10);
 
             HUD hud = p.AddComponent<HUD>();
             hud.hudCamera = cam.GetComponent<Camera>();
