@@ -304,7 +304,8 @@ namespace Example
             inv.closeSound = Clip("inventory_close");
             inv.key = KeyCode.Tab;
             inv.money = 100;
-            inv.items = new GameObject[0];
+            // The player starts with the diary; the save leaves it out.
+            inv.items = new[] { prefabs["Diary"] };
 
             weapon_controller wc = p.AddComponent<weapon_controller>();
             wc.skin = skin;
@@ -465,7 +466,7 @@ namespace Example
             ci.player = player;
 
             // Items at eye level straight ahead, one behind the other.
-            string[] lying = { "Medkit", "Pistol", "Ammo_9x19", "Knife", "Diary" };
+            string[] lying = { "Medkit", "Pistol", "Ammo_9x19", "Knife" };
             for (int i = 0; i < lying.Length; i++) items.Add(Place(prefabs[lying[i]], new Vector3(0, 1.6f, 1.5f + i)));
 
             // A locker to the right and a trader to the left of the start.

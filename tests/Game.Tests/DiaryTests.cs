@@ -84,9 +84,8 @@ namespace Game.Tests
             PlayerDiary d = Level.player.GetComponent<PlayerDiary>();
             d.EnableEvent(1);
             Play.Lines("intro");
-            // Takes the five items lying ahead; the diary is the last.
-            for (int i = 0; i < 4; i++) Play.Lines(Enumerable.Repeat("w", 10).Prepend("Use").ToArray());
-            Play.Lines("Use", "Tab", "idle 1");
+            Assert.Equal("Diary", Play.Inv.getItems().Single().item_name);   // the player's starting item
+            Play.Lines("Tab", "idle 1");
             Play.Lines(OnItem("Diary") + " rmb", "idle 1");
             Assert.True(d.opened);
             Assert.Contains(Level.prefabs["Diary"].GetComponent<diary>().diaryOpen, Host.clipsAtPoint);

@@ -52,7 +52,7 @@ namespace Game.Tests
             Play.Lines("Use", "MouseX=60", "Use");
             Assert.Equal("door_locked pickup door_open", Sounds());
             Assert.Equal(new[] { "Open" }, Triggers(cd));
-            Assert.Equal("", Held);
+            Assert.Equal("Diary", Held);
             Assert.Empty(Host.errors);
         }
 
@@ -102,7 +102,7 @@ namespace Game.Tests
             Assert.False(d.locked);
             d.onTrigger();
             Assert.False(d.opened);
-            Assert.Equal("BlueCard", Held);
+            Assert.Equal("Diary,BlueCard", Held);
             Play.Lines("idle 30");
             d.onTrigger();
             Play.Lines("idle 30");

@@ -117,7 +117,7 @@ namespace Game.Tests
         [Fact]
         public void DraggingMovesAnItemAndARefusedReleaseGoesToTheFirstFreeSquare()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();
             Item[] got = Inv.getItems().ToArray();
             Item canteen = got[0], candy = got[1], pills = got[2];
@@ -149,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void EquipmentSlotsEquipUnequipRefuseAndSwap()
         {
-            Play.Start();
+            Play.StartEmpty();
             Item armor = Give("Armor_1"), helmet = Give("Helmet_1"), pistol = Give("Pistol"), pistol2 = Give("Pistol");
             Item knife = Give("Knife"), grenade = Give("Grenade");
             Play.Lines("Tab", "");
@@ -188,7 +188,7 @@ namespace Game.Tests
         [Fact]
         public void RightClickUsesAnItemAndMiddleClickOrTheDropBarDropsIt()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();   // Canteen (0,0)-(0,1), Candy, Pills, Note, BlueCard, Ammo_556 in row 0
             Item[] got = Inv.getItems().ToArray();
             Item medkit = Give("Medkit"), book = Give("Diary");
@@ -242,7 +242,7 @@ namespace Game.Tests
         [Fact]
         public void QuickSlotsTakeUsableItemsAndKeysUseAndRefillThem()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();
             Item[] got = Inv.getItems().ToArray();
             Item candy = got[1], pills = got[2];
@@ -282,7 +282,7 @@ namespace Game.Tests
         [Fact]
         public void TooltipsShowNameDescriptionAndStatsAndItemEventsReachTheirListeners()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("");
             Item pistol = Give("Pistol"), armor = Give("Armor_1");
             Give("Ammo_556");

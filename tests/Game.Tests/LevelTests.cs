@@ -59,7 +59,7 @@ namespace Game.Tests
             using UserFolder folder = new UserFolder();
             Play.Start();
             Play.Lines("idle 2", "Use");
-            Item medkit = Inv.getItems().Single();
+            Item medkit = Inv.getItems().Last();
             GameObject lying = Level.items[1];
             Play.Lines("MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
@@ -76,7 +76,7 @@ namespace Game.Tests
             Assert.Equal("lab_04", Scene);
             Play.Lines("MouseX=60", "Use", "MouseX=60", "Use", "");
             Assert.Equal("lab_04_02", Scene);
-            Assert.Equal("Medkit,BlueCard", Held);
+            Assert.Equal("Diary,Medkit,BlueCard", Held);
 
             // lab_04_02's door opens by key only after the SOS panel; the card is used up.
             Play.Lines(Repeat("d", 30));
@@ -90,7 +90,7 @@ namespace Game.Tests
             Play.Lines(Repeat("w", 20));
             Play.Lines("Use", "");
             Assert.Equal("lab_05", Scene);
-            Assert.Equal("Medkit", Held);
+            Assert.Equal("Diary,Medkit", Held);
             Leave("MouseX=-30", "island_02");
             Leave("MouseX=-30", "lab_01");
             Assert.Empty(Host.errors);
@@ -148,7 +148,6 @@ namespace Game.Tests
             Item pistol = Give("Pistol"), armor = Give("Armor_1"), helmet = Give("Helmet_1"), medkit = Give("Medkit");
             ((Ammo)Give("Ammo_9x19")).size = 17;
             Give("Note");
-            Give("Diary");
             Inv.clearCells(pistol);
             Inv.weapon = new Inventory.Cell { item = pistol };
             Inv.enableItem(pistol);
@@ -168,7 +167,7 @@ namespace Game.Tests
             Player.GetComponent<weapon_controller>().weapons[5].clipSize = 2;
             Player.GetComponent<PlayerDiary>().tasks[2].visible = true;
             GameBase.SaveGame();
-            string saved = State().Replace(",Diary", "");
+            string saved = State();
 
             Play.Lines("continue", "");
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
@@ -182,7 +181,7 @@ namespace Game.Tests
             Play.Lines(Repeat("LeftShift w", 50));
             Play.Lines("Use", "");
             Play.Lines("continue", "");
-            Assert.Equal("Medkit", Held);
+            Assert.Equal("Diary,Medkit", Held);
         }
 
         [Fact]
@@ -193,7 +192,7 @@ namespace Game.Tests
             Play.Lines("continue", "");
             Assert.IsAssignableFrom<IOException>(Host.errors.Single());
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
-            Assert.Empty(Inv.getItems());
+            Assert.Equal("Diary", Held);
         }
     }
 }

@@ -22,6 +22,13 @@ namespace Game.Tests
             Host.echoLog = false;
         }
 
+        /// <summary>Builds the first level and takes the starting diary out, for tests that fill the backpack from its first square.</summary>
+        public static void StartEmpty()
+        {
+            Start();
+            Inv.clearCells(Inv.getItems().Single());
+        }
+
         public static void Lines(params string[] lines)
         {
             foreach (string line in lines) Program.Play(line);

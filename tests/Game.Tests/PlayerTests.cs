@@ -130,13 +130,13 @@ namespace Game.Tests
             Play.Start();
             GameObject medkit = Level.items[0];
             Play.Lines("Use");
-            Assert.Equal(new[] { "Medkit" }, Inv.getItems().Select(i => i.item_name).ToArray());
+            Assert.Equal(new[] { "Diary", "Medkit" }, Inv.getItems().Select(i => i.item_name).ToArray());
             Assert.False(medkit.activeInHierarchy);
             Assert.Contains(Inv.pickup_sound, Host.clipsAtPoint);
 
             // Nothing under the crosshair: Use does nothing.
             Play.Lines("MouseX=-15", "Use", "idle 1");
-            Assert.Single(Inv.getItems());
+            Assert.Equal(2, Inv.getItems().Count);
             Assert.False(Inv.opened || Drawn(Pc.useButton));
 
             // The candy is not for the inventory: it is eaten as soon as it is seen.
@@ -144,7 +144,7 @@ namespace Game.Tests
             Play.Lines("MouseX=-30", "idle 1");
             Assert.True(Level.candy == null);
             Assert.Equal(80, Pc.fulness, 1);
-            Assert.Single(Inv.getItems());
+            Assert.Equal(2, Inv.getItems().Count);
 
             // A full inventory leaves the pistol where it lies.
             Play.Lines("MouseX=45");

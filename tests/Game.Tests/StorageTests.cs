@@ -73,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void TakeAllRightClickAndDraggingMoveItemsBetweenStorageAndBackpack()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("MouseX=30", "Use", "");
             Item[] held = Chest.getAllItems();   // Canteen (0,0)-(0,1), Candy, Pills, Note, BlueCard, Ammo_556 in row 0
             Play.Lines(Box(0, 1) + " rmb", "");
@@ -103,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void TraderSellsAndBuysForMoneyAndRefusesWhatCannotBePaidOrIsNotForSale()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("MouseX=-30", "Use", "");
             Assert.Same(Trader, Inv.storage);
             // AK47 (0,0) 4x2 for 300, Shotgun (4,0), Armor_1 (0,2) 150, Helmet_1 (2,2) 80, Ammo_545 (4,2) 10, Ammo_12, Grenade

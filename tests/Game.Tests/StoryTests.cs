@@ -87,7 +87,7 @@ namespace Game.Tests
             Walk(20);
             pc.hint = "";
             Play.Lines("Use");                                  // the shotgun
-            Assert.Equal("Wrench,Shotgun", string.Join(",", Level.player.GetComponent<Inventory>().getItems().Select(i => i.item_name_en)));
+            Assert.Equal("Diary,Wrench,Shotgun", string.Join(",", Level.player.GetComponent<Inventory>().getItems().Select(i => i.item_name_en)));
             Assert.Equal(Strings.shotgunHint, pc.hint);
             Assert.Empty(Host.errors);
         }
