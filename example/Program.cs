@@ -15,6 +15,7 @@
 //                        playing its attack (an enabled one with the Attack flag set)
 //   event=Obj.method[:arg]  an animation event (the lifts', the vent's): the method, with its string
 //                        argument, on each script of the object named Obj
+//   Language=N           the main menu's language setting: PlayerPrefs "Language" (0 English, 1 Russian)
 //   continue             the main menu's Continue: the game starts afresh and the new player loads the save
 //   idle N               N frames with nothing held (status printed once, after the last)
 // An empty line is one idle frame. Keys, buttons, axes and mouse buttons are released on the next
@@ -126,6 +127,8 @@ namespace Example
                 foreach (MonoBehaviour b in GameObject.Find(call[0].Substring(0, dot)).GetComponents<MonoBehaviour>())
                     Host.SendEvent(b, call[0].Substring(dot + 1), call.Length > 1 ? call[1] : null);
             }
+            else if (kv.Length == 2 && kv[0] == "Language")
+                PlayerPrefs.SetInt("Language", int.Parse(kv[1], C));
             else if (kv.Length == 2)
             {
                 string axis = kv[0] == "MouseX" ? "Mouse X" : kv[0] == "MouseY" ? "Mouse Y" : kv[0] == "Scroll" ? "Mouse ScrollWheel" : kv[0];

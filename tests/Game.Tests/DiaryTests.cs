@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.Equal(2, d.events.Count(e => e.visible) + d.tasks.Count(e => e.visible));
 
             // The notice takes the title in the language set.
-            PlayerPrefs.SetInt("Language", 1);
+            Play.Lines("Language=1");                          // the menu's setting, typed
             Entry(d.events, 3).title = "Событие 3";
             d.EnableEvent(3);
             Play.Lines("idle 1");
