@@ -18,10 +18,14 @@ namespace Example
         public static GameObject liftSwitch, lift, liftBlock, liftDoor, liftSpawner, liftPos;
 
         /// <summary>The main menu's Continue: a fresh start of the game with PlayerPrefs Continue 1, so
-        /// that the new player's Start loads the save.</summary>
+        /// that the new player's Start loads the save. The preferences the game set (Language,
+        /// ShowLogo) are kept, as Unity keeps PlayerPrefs across runs.</summary>
         public static void Continue()
         {
+            int language = PlayerPrefs.GetInt("Language", 0), logo = PlayerPrefs.GetInt("ShowLogo", 0);
             Setup();
+            PlayerPrefs.SetInt("Language", language);
+            PlayerPrefs.SetInt("ShowLogo", logo);
             PlayerPrefs.SetInt("Continue", 1);
             SceneManager.LoadScene("lab_01");
             Host.Frame();

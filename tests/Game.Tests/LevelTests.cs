@@ -169,8 +169,11 @@ namespace Game.Tests
             GameBase.SaveGame();
             string saved = State();
 
-            Play.Lines("continue", "");
+            PlayerPrefs.SetInt("ShowLogo", 1);
+            Play.Lines("Language=1 continue", "");             // the preferences outlive the fresh start
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
+            Assert.Equal(1, PlayerPrefs.GetInt("ShowLogo", 0));
+            Assert.Equal("Зажмите \"F1\" для помощи", Player.GetComponent<PlayerController>().hint);
             Assert.Equal(saved, State());
             Assert.InRange(Player.GetComponent<PlayerController>().energy, 44, 45);
             Assert.Empty(Host.errors);
