@@ -5,6 +5,9 @@
 // (MouseX=-30) or behind (MouseX=60); lab_04_02's exit is the story's SOS door, and island_02's
 // helicopter waits 40 ahead. The lifts' animation events are sent with the example's
 // event=Object.method[:arg] token; LiftPlayerPos is the lift floor at the top of its ride.
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using DigitalRuby.PyroParticles;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,17 +20,26 @@ namespace Example
         public static GameObject comp, compDoor, vent, ventCover, water, fire, bigSwitch, bigDoor, hulkDoor, hulk;
         public static GameObject liftSwitch, lift, liftBlock, liftDoor, liftSpawner, liftPos;
 
-        /// <summary>The main menu's Continue: a fresh start of the game with PlayerPrefs Continue 1, so
-        /// that the new player's Start loads the save. The preferences the game set (Language,
-        /// ShowLogo) are kept, as Unity keeps PlayerPrefs across runs.</summary>
+        /// <summary>The main menu's Continue: with no save file it says so and changes nothing.
+        /// Otherwise a fresh start of the game with PlayerPrefs Continue 1 opens the scene at the
+        /// saved build index (PlayerData.level), where the player that PlayerStart spawns loads the
+        /// save in its Start. The preferences the game set (Language, ShowLogo) are kept, as Unity
+        /// keeps PlayerPrefs across runs.</summary>
         public static void Continue()
         {
+            string save = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/Invention/savedata.sav";
+            if (!File.Exists(save))
+            {
+                Debug.Log("No saved game to continue");
+                return;
+            }
+            int level = int.Parse(XDocument.Load(save).Descendants("level").First().Value);
             int language = PlayerPrefs.GetInt("Language", 0), logo = PlayerPrefs.GetInt("ShowLogo", 0);
             Setup();
             PlayerPrefs.SetInt("Language", language);
             PlayerPrefs.SetInt("ShowLogo", logo);
             PlayerPrefs.SetInt("Continue", 1);
-            SceneManager.LoadScene("lab_01");
+            SceneManager.LoadScene(level);
             Host.Frame();
         }
 

@@ -16,7 +16,9 @@
 //   event=Obj.method[:arg]  an animation event (the lifts', the vent's): the method, with its string
 //                        argument, on each script of the object named Obj
 //   Language=N           the main menu's language setting: PlayerPrefs "Language" (0 English, 1 Russian)
-//   continue             the main menu's Continue: the game starts afresh and the new player loads the save
+//   continue             the main menu's Continue: the game starts afresh (PlayerPrefs kept) in the scene
+//                        the save was made in and the new player loads the save; with no save file it
+//                        says so and changes nothing
 //   idle N               N frames with nothing held (status printed once, after the last)
 // An empty line is one idle frame. Keys, buttons, axes and mouse buttons are released on the next
 // line unless it lists them again.

@@ -178,24 +178,33 @@ namespace Game.Tests
             Assert.InRange(Player.GetComponent<PlayerController>().energy, 44, 45);
             Assert.Empty(Host.errors);
 
-            // Picked up, carried through an exit (which saves), then a fresh game continues it.
+            // Picked up, carried through exits (each saves), then a fresh game continues in the
+            // scene the last exit left, the diary in the order it had.
             Play.Start();
             Play.Lines("idle 2", "Use", "MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
-            Play.Lines("Use", "");
+            Leave("", "lab_02");
+            string tasks = string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code));
+            Leave("MouseX=60", "lab_03");
             Play.Lines("continue", "");
+            Assert.Equal("lab_02", Scene);
             Assert.Equal("Diary,Medkit", Held);
+            Assert.Equal(tasks, string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code)));
         }
 
         [Fact]
-        public void ContinueWithoutASaveFileFails()
+        public void ContinueWithoutASaveFileSaysSoAndChangesNothing()
         {
             using UserFolder folder = new UserFolder();
             Play.Start();
+            Play.Lines("idle 2", "Use");
+            GameObject player = Player;
             Play.Lines("continue", "");
-            Assert.IsAssignableFrom<IOException>(Host.errors.Single());
+            Assert.Contains("No saved game to continue", Host.log);
+            Assert.Same(player, Player);
+            Assert.Equal("Diary,Medkit", Held);
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
-            Assert.Equal("Diary", Held);
+            Assert.Empty(Host.errors);
         }
     }
 }
