@@ -43,6 +43,16 @@ namespace Example
             Host.Frame();
         }
 
+        /// <summary>The main menu's part for the game-over screen's "Last save": when 0_menu is open
+        /// with PlayerPrefs Restart 1, it clears it and continues from the save as Continue does.
+        /// The host calls it after each frame.</summary>
+        public static void Restart()
+        {
+            if (SceneManager.GetActiveScene().name != "0_menu" || PlayerPrefs.GetInt("Restart", 0) != 1) return;
+            PlayerPrefs.SetInt("Restart", 0);
+            Continue();
+        }
+
         /// <summary>The burning effect: the grenade's explosion keeps burning with a looping sound;
         /// its flames forward what they touch to a handler that logs it. Setup calls it.</summary>
         public static void FireEffect()

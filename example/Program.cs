@@ -21,7 +21,8 @@
 //                        says so and changes nothing
 //   idle N               N frames with nothing held (status printed once, after the last)
 // An empty line is one idle frame. Keys, buttons, axes and mouse buttons are released on the next
-// line unless it lists them again.
+// line unless it lists them again. When 0_menu opens after the game-over screen's "Last save", the
+// menu's part continues from the save as continue does.
 //
 // After each frame it prints one status line:
 //   scene pos=(x,y,z) yaw=deg hp=.. energy=.. fulness=.. weapon=name clip/clips wear=(its item health)
@@ -89,7 +90,11 @@ namespace Example
                 frames = tokens.Length > 1 ? int.Parse(tokens[1], C) : 1;
             else
                 foreach (string token in tokens) Hold(token);
-            Host.Frames(frames);
+            for (int i = 0; i < frames; i++)
+            {
+                Host.Frame();
+                Level.Restart();
+            }
         }
 
         static void Hold(string token)

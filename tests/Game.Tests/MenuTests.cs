@@ -92,7 +92,10 @@ namespace Game.Tests
         [Fact]
         public void DeathBringsTheGameOverScreenWithQuitAndLastSave()
         {
+            using UserFolder folder = new UserFolder();
             Play.Start();
+            Play.Lines("idle 2", "Use");
+            GameBase.SaveGame();
             PauseMenu menu = Level.player.GetComponent<PauseMenu>();
             Level.player.GetComponent<PlayerController>().applyDamage(1000);   // a zombie's killing blow
             Play.Lines("idle 140");
@@ -105,11 +108,15 @@ namespace Game.Tests
 
             Play.Click("Quit");
             Assert.True(Host.quit);
+            Assert.Empty(Host.errors);
             Play.Click("Last save");
             Assert.Equal(1, PlayerPrefs.GetInt("Restart", 0));
             Assert.Equal(1, Time.timeScale);
-            Play.Lines("idle 1");
-            Assert.Equal("0_menu", SceneManager.GetActiveScene().name);
+            Play.Lines("idle 1", "");                           // the menu opens and continues from the save
+            Assert.Equal("lab_01", SceneManager.GetActiveScene().name);
+            Assert.Equal(0, PlayerPrefs.GetInt("Restart", 0));
+            Assert.Equal(100, Play.Pc.hp);
+            Assert.Equal("Diary,Medkit", string.Join(",", Play.Inv.getItems().Select(i => i.item_name)));
             Assert.Empty(Host.errors);
         }
 
