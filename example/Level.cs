@@ -263,7 +263,20 @@ namespace Example
             holder.AddComponent<AudioSource>();
             holder.AddComponent<WeaponBob>();
 
+            // PlayerDiary comes before PlayerController, so that its Start reverses the inspector's
+            // lists before PlayerController's Start loads a save, whose lists are in shown order.
             GUISkin skin = new GUISkin();
+            PlayerDiary diary = p.AddComponent<PlayerDiary>();
+            diary.diaryBackground = Tex(1024, 600, "diary");
+            diary.closeButton = diary.closeButtonHov = Tex(24, 24);
+            diary.label = diary.label_hov = diary.label_pressed = Tex(128, 32);
+            diary.paper = Tex(400, 560, "paper");
+            diary.skin = skin;
+            diary.diaryClose = Clip("diary_close");
+            diary.addEvent = Clip("diary_add");
+            diary.events = Entries("Event", 5);
+            diary.tasks = Entries("Task", 10);
+
             PlayerController pc = p.AddComponent<PlayerController>();
             pc.mask = ~((1 << playerLayer) | (1 << ignoreLayer));
             pc.skin = skin;
@@ -291,7 +304,8 @@ namespace Example
             inv.closeSound = Clip("inventory_close");
             inv.key = KeyCode.Tab;
             inv.money = 100;
-            inv.items = new GameObject[0];
+            // The player starts with the diary; the save leaves it out.
+            inv.items = new[] { prefabs["Diary"] };
 
             weapon_controller wc = p.AddComponent<weapon_controller>();
             wc.skin = skin;
@@ -303,17 +317,6 @@ namespace Example
             wc.itemPickup = Clip("item_pickup");
             wc.weapons = Weapons(holder.transform);
             WeaponPrefabs(wc);
-
-            PlayerDiary diary = p.AddComponent<PlayerDiary>();
-            diary.diaryBackground = Tex(1024, 600, "diary");
-            diary.closeButton = diary.closeButtonHov = Tex(24, 24);
-            diary.label = diary.label_hov = diary.label_pressed = Tex(128, 32);
-            diary.paper = Tex(400, 560, "paper");
-            diary.skin = skin;
-            diary.diaryClose = Clip("diary_close");
-            diary.addEvent = Clip("diary_add");
-            diary.events = Entries("Event", 5);
-            diary.tasks = Entries("Task", 10);
 
             HUD hud = p.AddComponent<HUD>();
             hud.hudCamera = cam.GetComponent<Camera>();
@@ -463,7 +466,7 @@ namespace Example
             ci.player = player;
 
             // Items at eye level straight ahead, one behind the other.
-            string[] lying = { "Medkit", "Pistol", "Ammo_9x19", "Knife", "Diary" };
+            string[] lying = { "Medkit", "Pistol", "Ammo_9x19", "Knife" };
             for (int i = 0; i < lying.Length; i++) items.Add(Place(prefabs[lying[i]], new Vector3(0, 1.6f, 1.5f + i)));
 
             // A locker to the right and a trader to the left of the start.

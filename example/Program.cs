@@ -15,10 +15,14 @@
 //                        playing its attack (an enabled one with the Attack flag set)
 //   event=Obj.method[:arg]  an animation event (the lifts', the vent's): the method, with its string
 //                        argument, on each script of the object named Obj
-//   continue             the main menu's Continue: the game starts afresh and the new player loads the save
+//   Language=N           the main menu's language setting: PlayerPrefs "Language" (0 English, 1 Russian)
+//   continue             the main menu's Continue: the game starts afresh (PlayerPrefs kept) in the scene
+//                        the save was made in and the new player loads the save; with no save file it
+//                        says so and changes nothing
 //   idle N               N frames with nothing held (status printed once, after the last)
 // An empty line is one idle frame. Keys, buttons, axes and mouse buttons are released on the next
-// line unless it lists them again.
+// line unless it lists them again. When 0_menu opens after the game-over screen's "Last save", the
+// menu's part continues from the save as continue does.
 //
 // After each frame it prints one status line:
 //   scene pos=(x,y,z) yaw=deg hp=.. energy=.. fulness=.. weapon=name clip/clips wear=(its item health)
@@ -86,7 +90,11 @@ namespace Example
                 frames = tokens.Length > 1 ? int.Parse(tokens[1], C) : 1;
             else
                 foreach (string token in tokens) Hold(token);
-            Host.Frames(frames);
+            for (int i = 0; i < frames; i++)
+            {
+                Host.Frame();
+                Level.Restart();
+            }
         }
 
         static void Hold(string token)
@@ -126,6 +134,8 @@ namespace Example
                 foreach (MonoBehaviour b in GameObject.Find(call[0].Substring(0, dot)).GetComponents<MonoBehaviour>())
                     Host.SendEvent(b, call[0].Substring(dot + 1), call.Length > 1 ? call[1] : null);
             }
+            else if (kv.Length == 2 && kv[0] == "Language")
+                PlayerPrefs.SetInt("Language", int.Parse(kv[1], C));
             else if (kv.Length == 2)
             {
                 string axis = kv[0] == "MouseX" ? "Mouse X" : kv[0] == "MouseY" ? "Mouse Y" : kv[0] == "Scroll" ? "Mouse ScrollWheel" : kv[0];

@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.Equal(2, d.events.Count(e => e.visible) + d.tasks.Count(e => e.visible));
 
             // The notice takes the title in the language set.
-            PlayerPrefs.SetInt("Language", 1);
+            Play.Lines("Language=1");                          // the menu's setting, typed
             Entry(d.events, 3).title = "Событие 3";
             d.EnableEvent(3);
             Play.Lines("idle 1");
@@ -75,9 +75,8 @@ namespace Game.Tests
             PlayerDiary d = Level.player.GetComponent<PlayerDiary>();
             d.EnableEvent(1);
             Play.Lines("intro");
-            // Takes the five items lying ahead; the diary is the last.
-            for (int i = 0; i < 4; i++) Play.Lines(Enumerable.Repeat("w", 10).Prepend("Use").ToArray());
-            Play.Lines("Use", "Tab", "idle 1");
+            Assert.Equal("Diary", Play.Inv.getItems().Single().item_name);   // the player's starting item
+            Play.Lines("Tab", "idle 1");
             Play.Lines(OnItem("Diary") + " rmb", "idle 1");
             Assert.True(d.opened);
             Assert.Contains(Level.prefabs["Diary"].GetComponent<diary>().diaryOpen, Host.clipsAtPoint);

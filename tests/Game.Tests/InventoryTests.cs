@@ -97,7 +97,7 @@ namespace Game.Tests
         [Fact]
         public void DraggingMovesAnItemAndARefusedReleaseGoesToTheFirstFreeSquare()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();
             Item[] got = Inv.getItems().ToArray();
             Item canteen = got[0], candy = got[1], pills = got[2];
@@ -129,7 +129,7 @@ namespace Game.Tests
         [Fact]
         public void EquipmentSlotsEquipUnequipRefuseAndSwap()
         {
-            Play.Start();
+            Play.StartEmpty();
             Item armor = Give("Armor_1"), helmet = Give("Helmet_1"), pistol = Give("Pistol"), pistol2 = Give("Pistol");
             Item knife = Give("Knife"), grenade = Give("Grenade");
             Play.Lines("Tab", "");
@@ -168,7 +168,7 @@ namespace Game.Tests
         [Fact]
         public void RightClickUsesAnItemAndMiddleClickOrTheDropBarDropsIt()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();   // Canteen (0,0)-(0,1), Candy, Pills, Note, BlueCard, Ammo_556 in row 0
             Item[] got = Inv.getItems().ToArray();
             Item medkit = Give("Medkit"), book = Give("Diary");
@@ -225,7 +225,7 @@ namespace Game.Tests
         [Fact]
         public void QuickSlotsTakeUsableItemsAndKeysUseAndRefillThem()
         {
-            Play.Start();
+            Play.StartEmpty();
             TakeChest();
             Item[] got = Inv.getItems().ToArray();
             Item candy = got[1], pills = got[2];
@@ -265,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void TooltipsShowNameDescriptionAndStats()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("");
             Item pistol = Give("Pistol"), armor = Give("Armor_1");
             Give("Ammo_556");

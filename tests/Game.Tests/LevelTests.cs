@@ -51,7 +51,7 @@ namespace Game.Tests
             using UserFolder folder = new UserFolder();
             Play.Start();
             Play.Lines("idle 2", "Use");
-            Item medkit = Inv.getItems().Single();
+            Item medkit = Inv.getItems().Last();
             GameObject lying = Level.items[1];
             Play.Lines("MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
@@ -68,7 +68,7 @@ namespace Game.Tests
             Assert.Equal("lab_04", Scene);
             Play.Lines("MouseX=60", "Use", "MouseX=60", "Use", "");
             Assert.Equal("lab_04_02", Scene);
-            Assert.Equal("Medkit,BlueCard", Held);
+            Assert.Equal("Diary,Medkit,BlueCard", Held);
 
             // lab_04_02's door opens by key only after the SOS panel; the card is used up.
             Play.Lines(Repeat("d", 30));
@@ -82,7 +82,7 @@ namespace Game.Tests
             Play.Lines(Repeat("w", 20));
             Play.Lines("Use", "");
             Assert.Equal("lab_05", Scene);
-            Assert.Equal("Medkit", Held);
+            Assert.Equal("Diary,Medkit", Held);
             Leave("MouseX=-30", "island_02");
             Leave("MouseX=-30", "lab_01");
             Assert.Empty(Host.errors);
@@ -132,7 +132,6 @@ namespace Game.Tests
             Item pistol = Give("Pistol"), armor = Give("Armor_1"), helmet = Give("Helmet_1"), medkit = Give("Medkit");
             ((Ammo)Give("Ammo_9x19")).size = 17;
             Give("Note");
-            Give("Diary");
             Inv.clearCells(pistol);
             Inv.weapon = new Inventory.Cell { item = pistol };
             Inv.enableItem(pistol);
@@ -152,32 +151,44 @@ namespace Game.Tests
             Player.GetComponent<weapon_controller>().weapons[5].clipSize = 2;
             Player.GetComponent<PlayerDiary>().tasks[2].visible = true;
             GameBase.SaveGame();
-            string saved = State().Replace(",Diary", "");
+            string saved = State();
 
-            Play.Lines("continue", "");
+            PlayerPrefs.SetInt("ShowLogo", 1);
+            Play.Lines("Language=1 continue", "");             // the preferences outlive the fresh start
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
+            Assert.Equal(1, PlayerPrefs.GetInt("ShowLogo", 0));
+            Assert.Equal("Зажмите \"F1\" для помощи", Player.GetComponent<PlayerController>().hint);
             Assert.Equal(saved, State());
             Assert.InRange(Player.GetComponent<PlayerController>().energy, 44, 45);
             Assert.Empty(Host.errors);
 
-            // Picked up, carried through an exit (which saves), then a fresh game continues it.
+            // Picked up, carried through exits (each saves), then a fresh game continues in the
+            // scene the last exit left, the diary in the order it had.
             Play.Start();
             Play.Lines("idle 2", "Use", "MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
-            Play.Lines("Use", "");
+            Leave("", "lab_02");
+            string tasks = string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code));
+            Leave("MouseX=60", "lab_03");
             Play.Lines("continue", "");
-            Assert.Equal("Medkit", Held);
+            Assert.Equal("lab_02", Scene);
+            Assert.Equal("Diary,Medkit", Held);
+            Assert.Equal(tasks, string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code)));
         }
 
         [Fact]
-        public void ContinueWithoutASaveFileFails()
+        public void ContinueWithoutASaveFileSaysSoAndChangesNothing()
         {
             using UserFolder folder = new UserFolder();
             Play.Start();
+            Play.Lines("idle 2", "Use");
+            GameObject player = Player;
             Play.Lines("continue", "");
-            Assert.IsAssignableFrom<IOException>(Host.errors.Single());
+            Assert.Contains("No saved game to continue", Host.log);
+            Assert.Same(player, Player);
+            Assert.Equal("Diary,Medkit", Held);
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
-            Assert.Empty(Inv.getItems());
+            Assert.Empty(Host.errors);
         }
     }
 }

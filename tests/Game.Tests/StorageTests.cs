@@ -77,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void TakeAllRightClickAndDraggingMoveItemsBetweenStorageAndBackpack()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("MouseX=30", "Use", "");
             Item[] held = Chest.getAllItems();   // Canteen (0,0)-(0,1), Candy, Pills, Note, BlueCard, Ammo_556 in row 0
             Play.Lines(Box(0, 1) + " rmb", "");
@@ -107,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void TraderSellsAndBuysForMoneyAndRefusesWhatCannotBePaidOrIsNotForSale()
         {
-            Play.Start();
+            Play.StartEmpty();
             Play.Lines("MouseX=-30", "Use", "");
             Assert.Same(Trader, Inv.storage);
             // AK47 (0,0) 4x2 for 300, Shotgun (4,0), Armor_1 (0,2) 150, Helmet_1 (2,2) 80, Ammo_545 (4,2) 10, Ammo_12, Grenade
@@ -174,7 +174,7 @@ namespace Game.Tests
             Assert.Same(helmet, In(Trader, 2, 2));
             Assert.Equal(300, Inv.money);
             Assert.Equal(100, Trader.money);
-            Assert.Equal(0, Inv.getItemCount());
+            Assert.Equal("Diary", Held);
 
             Play.Lines("Use", "", "MouseX=60", "Use", "");
             Item candy = In(Chest, 1, 0);
