@@ -22,8 +22,9 @@ namespace Example
 
         /// <summary>The main menu's Continue: with no save file it says so and changes nothing.
         /// Otherwise a fresh start of the game with PlayerPrefs Continue 1 opens the scene at the
-        /// saved build index (PlayerData.level), where the new player loads the save in its Start. The preferences the game set (Language, ShowLogo) are kept, as Unity
-        /// keeps PlayerPrefs across runs.</summary>
+        /// saved build index (PlayerData.level), where the new player loads the save in its Start.
+        /// The preferences the game set (Language, ShowLogo) are kept, as Unity keeps PlayerPrefs
+        /// across runs.</summary>
         public static void Continue()
         {
             string save = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/Invention/savedata.sav";

@@ -112,14 +112,12 @@ namespace Game.Tests
         /// <summary>What a save must bring back: items, slots, ammo, stats, clips and the diary.</summary>
         static string State()
         {
-            PlayerController pc = Player.GetComponent<PlayerController>();
-            weapon_controller wc = Player.GetComponent<weapon_controller>();
-            PlayerDiary d = Player.GetComponent<PlayerDiary>();
+            PlayerDiary d = Diary;
             return string.Join(",", Inv.getItems().Select(i => i.item_name + (i is Ammo a ? ":" + a.size : "")))
                 + " w=" + Slot(Inv.weapon) + " a=" + Slot(Inv.armor) + " h=" + Slot(Inv.helmet) + " q2=" + Slot(Inv.quick2)
-                + " drawn=" + wc.currentWeapon?.name + " armor=" + pc.armorItem?.item_name
-                + " stats=" + pc.hp.ToString("0.0") + "/" + pc.fulness.ToString("0.0")
-                + " clips=" + string.Join("/", wc.weapons.Select(w => w.clipSize))
+                + " drawn=" + Wc.currentWeapon?.name + " armor=" + Pc.armorItem?.item_name
+                + " stats=" + Pc.hp.ToString("0.0") + "/" + Pc.fulness.ToString("0.0")
+                + " clips=" + string.Join("/", Wc.weapons.Select(w => w.clipSize))
                 + " diary=" + string.Join("", d.events.OrderBy(e => e.code).Concat(d.tasks.OrderBy(e => e.code)).Select(e => e.visible ? "+" : "-"));
         }
 
@@ -144,12 +142,11 @@ namespace Game.Tests
             Inv.clearCells(medkit);
             Inv.quick2 = new Inventory.Cell { item = medkit };
             Play.Lines("idle 60");
-            PlayerController pc = Player.GetComponent<PlayerController>();
-            pc.hp = 55;
-            pc.energy = 44;
-            pc.fulness = 33;
-            Player.GetComponent<weapon_controller>().weapons[5].clipSize = 2;
-            Player.GetComponent<PlayerDiary>().tasks[2].visible = true;
+            Pc.hp = 55;
+            Pc.energy = 44;
+            Pc.fulness = 33;
+            Wc.weapons[5].clipSize = 2;
+            Diary.tasks[2].visible = true;
             GameBase.SaveGame();
             string saved = State();
 
@@ -157,9 +154,9 @@ namespace Game.Tests
             Play.Lines("Language=1 continue", "");             // the preferences outlive the fresh start
             Assert.Equal(0, PlayerPrefs.GetInt("Continue", 0));
             Assert.Equal(1, PlayerPrefs.GetInt("ShowLogo", 0));
-            Assert.Equal("Зажмите \"F1\" для помощи", Player.GetComponent<PlayerController>().hint);
+            Assert.Equal("Зажмите \"F1\" для помощи", Pc.hint);
             Assert.Equal(saved, State());
-            Assert.InRange(Player.GetComponent<PlayerController>().energy, 44, 45);
+            Assert.InRange(Pc.energy, 44, 45);
             Assert.Empty(Host.errors);
 
             // Picked up, carried through exits (each saves), then a fresh game continues in the
@@ -168,12 +165,12 @@ namespace Game.Tests
             Play.Lines("idle 2", "Use", "MouseX=-30");
             Play.Lines(Repeat("LeftShift w", 50));
             Leave("", "lab_02");
-            string tasks = string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code));
+            string tasks = string.Join(",", Diary.tasks.Select(t => t.code));
             Leave("MouseX=60", "lab_03");
             Play.Lines("continue", "");
             Assert.Equal("lab_02", Scene);
             Assert.Equal("Diary,Medkit", Held);
-            Assert.Equal(tasks, string.Join(",", Player.GetComponent<PlayerDiary>().tasks.Select(t => t.code)));
+            Assert.Equal(tasks, string.Join(",", Diary.tasks.Select(t => t.code)));
         }
 
         [Fact]
