@@ -18,14 +18,13 @@ namespace Game.Tests
 
             // Walking gains 0.025 a step, running spends 10 a second (0.2 a frame) until none is
             // left and the player walks, a disabled controller gains 0.15.
+            Transform p = Level.player.transform;
             Play.Lines("w");
-            float e = Pc.energy;
+            float e = Pc.energy, z = p.position.z;
             Play.Lines("w", "w", "w", "w");
             Assert.Equal(e + 4 * 0.025f, Pc.energy, 3);
-            Transform p = Level.player.transform;
-            float z = p.position.z;
+            float walk = (p.position.z - z) / 4;
             Play.Lines("w LeftShift");
-            float run = p.position.z - z;
             e = Pc.energy;
             Play.Lines("w LeftShift", "w LeftShift");
             Assert.Equal(e - 2 * 0.2f, Pc.energy, 3);
@@ -33,7 +32,7 @@ namespace Game.Tests
             z = p.position.z;
             Play.Lines("w LeftShift");
             Assert.Equal(0, Pc.energy);
-            Assert.Equal(run / 2, p.position.z - z, 3);
+            Assert.Equal(walk, p.position.z - z, 3);
             Level.player.GetComponent<FirstPersonController>().enabled = false;
             e = Pc.energy;
             Play.Lines("w LeftShift", "w LeftShift");
