@@ -75,7 +75,7 @@ namespace Game.Tests
             PlayerDiary d = Level.player.GetComponent<PlayerDiary>();
             d.EnableEvent(1);
             Play.Lines("intro");
-            Assert.Equal("Diary", Play.Inv.getItems().Single().item_name);   // the player's starting item
+            Assert.Equal("Diary", Held);   // the player's starting item
             Play.Lines("Tab", "idle 1");
             Play.Lines(OnItem("Diary") + " rmb", "idle 1");
             Assert.True(d.opened);

@@ -88,7 +88,7 @@ namespace Game.Tests
             d.oneTimeKey = true;
             Play.Lines("idle 30");
             Assert.True(d.locked);
-            Item card = ((GameObject)Object.Instantiate(Level.prefabs["BlueCard"])).GetComponent<Item>();
+            Item card = Make("BlueCard");
             Inv.addItem(card, -1, -1);
             Play.Lines("");
             Assert.False(d.locked);

@@ -112,7 +112,7 @@ namespace Game.Tests
             Assert.Equal("lab_01", SceneManager.GetActiveScene().name);
             Assert.Equal(0, PlayerPrefs.GetInt("Restart", 0));
             Assert.Equal(100, Play.Pc.hp);
-            Assert.Equal("Diary,Medkit", string.Join(",", Play.Inv.getItems().Select(i => i.item_name)));
+            Assert.Equal("Diary,Medkit", Held);
             Assert.Empty(Host.errors);
         }
 

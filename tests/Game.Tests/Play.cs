@@ -38,6 +38,9 @@ namespace Game.Tests
 
         public static string[] Repeat(string line, int n) { return Enumerable.Repeat(line, n).ToArray(); }
 
+        /// <summary>A copy of a prefab's item, lying in the level.</summary>
+        public static Item Make(string prefab) { return ((GameObject)Object.Instantiate(Level.prefabs[prefab])).GetComponent<Item>(); }
+
         /// <summary>Puts a copy of a prefab into the backpack as a pickup does.</summary>
         public static Item Give(string name)
         {

@@ -3,8 +3,6 @@ namespace Game.Tests
     /// <summary>PlayerController: stats over time, damage and death, look and use, hints and help.</summary>
     public class PlayerTests
     {
-        static Item Make(string prefab) { return ((GameObject)Object.Instantiate(Level.prefabs[prefab])).GetComponent<Item>(); }
-
         [Fact]
         public void StatsDrainRecoverAndStayInRange()
         {

@@ -151,9 +151,7 @@ namespace Game.Tests
             Assert.False(Drawn(hud.armorLow) || Drawn(hud.helmetLow) || Drawn(hud.weaponLow));
 
             // Worn pieces under 20 durability show their icons; at 20 none.
-            Item armor = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Armor_1"])).GetComponent<Item>();
-            Item helmet = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Helmet_1"])).GetComponent<Item>();
-            Item pistol = ((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Pistol"])).GetComponent<Item>();
+            Item armor = Make("Armor_1"), helmet = Make("Helmet_1"), pistol = Make("Pistol");
             foreach (Item i in new[] { armor, helmet, pistol }) Inv.enableItem(i);
             armor.item_health = 19.9f;
             helmet.item_health = 20;
@@ -167,7 +165,7 @@ namespace Game.Tests
             Assert.False(Drawn(hud.healthBar));
             Play.Lines("idle 2");
             Assert.True(Drawn(hud.healthBar));
-            Inv.enableItem(((GameObject)UnityEngine.Object.Instantiate(Level.prefabs["Diary"])).GetComponent<Item>());
+            Inv.enableItem(Make("Diary"));
             Play.Lines("idle 1");
             Assert.False(Drawn(hud.healthBar));
             Level.player.GetComponent<PlayerDiary>().closeDiary();

@@ -80,7 +80,7 @@ namespace Game.Tests
             Walk(20);
             Pc.hint = "";
             Play.Lines("Use");                                  // the shotgun
-            Assert.Equal("Diary,Wrench,Shotgun", string.Join(",", Inv.getItems().Select(i => i.item_name_en)));
+            Assert.Equal("Diary,Wrench,Shotgun", Held);
             Assert.Equal(Strings.shotgunHint, Pc.hint);
             Assert.Empty(Host.errors);
         }
