@@ -8,7 +8,8 @@
  * slot, the storage grid or the drop bar places it. Update returns any leftover drag to the first
  * free spot of its owner. When storage is set, the storage's own grid replaces the equipment panel,
  * addItem charges money for goods bought from a trader, and hotkeys 1 to 4 use quick-slot items
- * and refill each slot from another item with the same name.
+ * and refill each slot from another item with the same name. A leftover item of the player's own
+ * that the backpack has no room for lands at the player's feet.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -711,13 +712,15 @@ public class Inventory :MonoBehaviour {
 
         // Whenever button 0 is not held and something is still being dragged, the item goes back to
         // the first free spot of its owner: a storage's item to that storage, even after close()
-        // let go of it, and the player's own item to the backpack.
-        if (Input.GetMouseButton(0)==false)
+        // let go of it, and the player's own item to the backpack, or to the player's feet when the
+        // backpack has no room. The frame of the release is left to OnGUI's drop targets, which
+        // Unity runs after Update.
+        if (Input.GetMouseButton(0)==false && !Input.GetMouseButtonUp(0))
         {
             if (drag!=null)
             {
                 if (drag.item.owner != gameObject) drag.item.owner.GetComponent<Storage>().addItem(drag.item,-1,-1);
-                else addItem(drag.item,-1,-1);
+                else if (!addItem(drag.item,-1,-1)) dropItem(drag.item);
                 drag = null;
             }
         }

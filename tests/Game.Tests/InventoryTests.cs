@@ -20,8 +20,8 @@ namespace Game.Tests
             return At(Host.gui.Where(g => g.texture == t && g.rect.width != size).Select(g => g.rect).Distinct().ElementAt(n));
         }
 
-        /// <summary>Press over one place, release over another (two frames, as a player drags).</summary>
-        internal static void Drag(string from, string to) { Play.Lines(from + " lmb", to); }
+        /// <summary>Press over one place, release over another (two frames, as a player drags), then a frame for Update's fallback.</summary>
+        internal static void Drag(string from, string to) { Play.Lines(from + " lmb", to, ""); }
 
         /// <summary>Turns to the chest, opens it, takes all and closes it: Canteen, Candy, Pills, Note, BlueCard, Ammo_556 in row 0.</summary>
         static void TakeChest()
@@ -163,6 +163,14 @@ namespace Game.Tests
             Assert.Null(Pc.armorItem);
             Assert.Null(Inv.armor);
             Assert.Same(armor, Inv.data[7, 7].item);
+
+            // Taken off into a full backpack and released outside the panel: it lands at the player's feet.
+            Drag(Pack(7, 7), Slot(Inv.cell_armor));
+            for (int n = Inv.data.Cast<Inventory.Cell>().Count(c => c == null); n > 0; n--) Give("Candy");
+            Drag(Slot(Inv.cell_armor), "mouse=100,100");
+            Assert.Null(Inv.armor);
+            Assert.True(armor.gameObject.activeInHierarchy);
+            Assert.Equal(Player.transform.position, armor.transform.position);
             Assert.Empty(Host.errors);
         }
         [Fact]
