@@ -164,10 +164,10 @@ public class weapon_controller : MonoBehaviour {
 			if (currentWeapon.reloading) {
 				if (!currentModel.GetComponent<Animation> ().isPlaying) {
 					if (currentWeapon.clips > 0) {
-						// Every type except shotgun, grenade included, loads all of need in one
-						// step. For example, clipSize 3 and need 9 give clipSize 12, and
-						// updateAmmo then removes 9 rounds from the inventory.
-						if (currentWeapon.type != weaponType.shotgun) {
+						// Every type except shotgun and grenade loads all of need in one step.
+						// For example, clipSize 3 and need 9 give clipSize 12, and updateAmmo
+						// then removes 9 rounds from the inventory.
+						if (currentWeapon.type != weaponType.shotgun && currentWeapon.type != weaponType.grenade) {
 							canChange = true;
 							currentWeapon.clipSize += currentWeapon.need;
 							currentWeapon.clips -= currentWeapon.need;

@@ -309,6 +309,14 @@ namespace Game.Tests
             Assert.Null(Inv.weapon);
             Assert.False(Wc.weapons[7].enabled);
             Assert.Equal("pistol", W.name);
+
+            // With room for three, each missing grenade is loaded and paid for one at a time.
+            Wc.weapons[7].maxClipSize = 3;
+            for (int i = 0; i < 3; i++) Give("Grenade");
+            Play.Lines("idle 30");
+            Equip(Give("Grenade"));
+            Play.Lines("Reload", "idle 20");
+            Assert.Equal("grenade 3/1", W.name + " " + W.clipSize + "/" + W.clips);
             Assert.Empty(Host.errors);
         }
 
