@@ -264,7 +264,7 @@ public class GameBase : MonoBehaviour {
 
 			foreach (ItemDummy dmy in items) {
 				GameObject toLoad = getItemObject (dmy.assetPath);
-				GameObject newObj = Instantiate (toLoad) as GameObject;
+				GameObject newObj = toLoad != null ? Instantiate (toLoad) as GameObject : null;
 				if (newObj != null) {
 
 					Item i = newObj.GetComponent<Item> ();

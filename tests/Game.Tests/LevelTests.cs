@@ -159,6 +159,13 @@ namespace Game.Tests
             Assert.InRange(Pc.energy, 44, 45);
             Assert.Empty(Host.errors);
 
+            // A saved item whose prefab is gone is skipped, and the rest of the save still loads.
+            string file = folder.Saves.Single();
+            File.WriteAllText(file, File.ReadAllText(file).Replace(">Note<", ">Renamed<"));
+            Play.Lines("continue", "");
+            Assert.Equal(saved.Replace(",Note", ""), State());
+            Assert.Empty(Host.errors);
+
             // Picked up, carried through exits (each saves), then a fresh game continues in the
             // scene the last exit left, the diary in the order it had.
             Play.Start();
