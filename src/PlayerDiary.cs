@@ -276,8 +276,8 @@ public class PlayerDiary : MonoBehaviour {
 			float blockwidth2 = blockwidth + 15;
 			float height = mheight - pad*2;
 
-			// Scroll content height allows 32 pixels per event entry, so 10 events give 320.
-			float max_level = (float)events.Length * 32;
+			// Scroll content height allows 32 pixels per entry of the open tab: 10 entries give 320.
+			float max_level = (float)(type == DiaryType.tasks ? tasks.Length : events.Length) * 32;
 		
 			// Clicking a tab switches type and swaps the tab backgrounds so the chosen tab looks
 			// pressed.
@@ -379,11 +379,11 @@ public class PlayerDiary : MonoBehaviour {
 			
 			if(type == DiaryType.events){
 				// The right pane uses scroll2, the same scroll offset as the note panel.
-				float max_text_height = style2.CalcHeight (new GUIContent(cur_event + System.Environment.NewLine),blockwidth2);
+				float max_text_height = style2.CalcHeight (new GUIContent(cur_event + System.Environment.NewLine),blockwidth2 - pad*2);
 				scroll2 = GUI.BeginScrollView(new Rect(x + pad, y + pad*2 + 20, blockwidth2, height - pad*5 - 10),scroll2,new Rect(0,0, blockwidth2 - pad*2, max_text_height),false,false);
 				GUI.Label(new Rect(0,0, blockwidth2 - pad*2, max_text_height),cur_event);
 			} else if(type == DiaryType.tasks){
-				float max_text_height = style2.CalcHeight (new GUIContent(cur_task + System.Environment.NewLine),blockwidth2);
+				float max_text_height = style2.CalcHeight (new GUIContent(cur_task + System.Environment.NewLine),blockwidth2 - pad*2);
 				scroll2 = GUI.BeginScrollView(new Rect(x + pad, y + pad*2 + 20, blockwidth2, height - pad*5 - 10),scroll2,new Rect(0,0, blockwidth2 - pad*2, max_text_height),false,false);
 				GUI.Label(new Rect(0,0, blockwidth2 - pad*2, max_text_height),cur_task);
 			}

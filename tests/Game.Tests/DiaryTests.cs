@@ -73,6 +73,7 @@ namespace Game.Tests
         {
             Play.Start();
             PlayerDiary d = Level.player.GetComponent<PlayerDiary>();
+            d.skin.label.wordWrap = true;                       // as Unity's own skin has it
             d.EnableEvent(1);
             Play.Lines("intro");
             Assert.Equal("Diary", Held);   // the player's starting item
@@ -96,6 +97,20 @@ namespace Game.Tests
             Assert.True(Shown("*Task 1"));                      // a task keeps its star
             ClickButton("Events");
             Assert.True(Shown("Text of event 1."));             // each tab keeps its text
+
+            // A long text's label is tall enough for it at the width it is drawn.
+            string text = string.Concat(Enumerable.Repeat("A long line of the diary. ", 60));
+            Entry(d.events, 1).text_en = text;
+            ClickButton("Event 1");
+            Rect label = Host.gui.Last(g => g.text == text).rect;
+            Assert.True(label.height >= d.skin.label.CalcHeight(new GUIContent(text), label.width));
+
+            // More tasks than events: the list scrolls down to the last one.
+            d.tasks = Enumerable.Range(1, 30).Select(i => new PlayerDiary.DiaryCalendar { code = i, title_en = "Task " + i }).ToArray();
+            ClickButton("Tasks");
+            float y = Host.gui.Last(g => g.text == "*Task 30").rect.y;
+            Play.Lines(At("*Task 1") + " Scroll=-1", "");
+            Assert.True(Host.gui.Last(g => g.text == "*Task 30").rect.y < y);
 
             ClickClose();
             Assert.False(d.opened);
