@@ -36,9 +36,6 @@ public class lab_door : Action
 		if(opened)
 		{
 			anim.SetTrigger("Open");
-			// A door marked opened in the Inspector gets the Open trigger here but is then reset
-			// to false, so the first onTrigger takes the opening branch and fires Open again.
-			opened = false;
 		}
 	}
 	

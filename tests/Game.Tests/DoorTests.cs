@@ -55,6 +55,8 @@ namespace Game.Tests
             lab_door d = Level.door.GetComponent<lab_door>();
             ZombieController near = ((GameObject)Object.Instantiate(Level.zombiePrefab, new Vector3(0, 0.9f, 21), Quaternion.identity)).GetComponent<ZombieController>();
             ZombieController far = ((GameObject)Object.Instantiate(Level.zombiePrefab, new Vector3(0, 0.9f, 23), Quaternion.identity)).GetComponent<ZombieController>();
+            lab_door marked = ((GameObject)Object.Instantiate(Level.doorFrame, new Vector3(30, 0, 0), Quaternion.identity)).transform.GetChild(0).GetComponent<lab_door>();
+            marked.opened = true;
             Play.Lines("idle 2");
 
             // Every move alarms the zombies within soundDistance (12) of the door.
@@ -103,6 +105,13 @@ namespace Game.Tests
             Play.Lines("idle 2");
             Assert.True(d.locked);
             Assert.Equal(new[] { "Open", "Close", "Open", "Close", "Open", "Close" }, Triggers(Level.doorFrame));
+
+            // A door marked opened in the Inspector starts open, so its first use closes it.
+            Sounds();
+            marked.onTrigger();
+            Assert.False(marked.opened);
+            Assert.Equal("door_close", Sounds());
+            Assert.Equal("Close", Triggers(marked).Last());
             Assert.Empty(Host.errors);
         }
 
