@@ -124,10 +124,10 @@ public class HUD : MonoBehaviour {
 					warningLayout.fixedHeight = 72;
 					warningLayout.fixedWidth = 72;
 					GUI.contentColor = new Color(1,1,1,0.8f);
-					// GUILayout stacks the 72x72 icons top to bottom inside this 100x200 area at
-					// the left edge, centred slightly above mid-screen, so only as many slots as
+					// GUILayout stacks the 72x72 icons top to bottom inside this 100x224 area at
+					// the left edge, from 100 pixels above mid-screen, so only as many slots as
 					// there are triggered warnings are used.
-					GUILayout.BeginArea(new Rect(20, Screen.height/2 - 100, 100, 200));
+					GUILayout.BeginArea(new Rect(20, Screen.height/2 - 100, 100, 224));
 					
 					// An icon appears when durability is strictly below 20; at exactly 20 none is
 					// shown.
@@ -173,10 +173,10 @@ public class HUD : MonoBehaviour {
 		float energy = energyBar.width * hudScale * player.energy / player.maxEnergy;
 		float fulness = fulnessBar.width * hudScale * player.fulness / player.maxFulness;
 		
-		// Only an exactly zero fill is raised to 4 here, unlike the below-4 floor in OnGUI.
-		if (health == 0) health = 4;
-		if (energy == 0) energy = 4;
-		if (fulness == 0) fulness = 4;
+		// A fill below 4 is raised to 4 here too, as in OnGUI.
+		if (health < 4) health = 4;
+		if (energy < 4) energy = 4;
+		if (fulness < 4) fulness = 4;
 		
 		float inv_w = GetComponent<Inventory>().inv_w;
 		float eq_w = GetComponent<Inventory>().eq_w;

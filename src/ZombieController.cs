@@ -205,14 +205,14 @@ public class ZombieController : MonoBehaviour
                 _speed = 0;
             }
             
-            float distance = int.MaxValue;
+            float distance = float.MaxValue;
             if (player != null)
             {
                 distance = Vector3.Distance(transform.position, player.transform.position);
             }
             
             // Entering range sets findDistance to int.MaxValue, so this branch is taken on every
-            // later frame as well.
+            // later frame as well while there is a player; without one the distance stays above it.
             if (distance <= findDistance)
             {
                 GetComponent<NavMeshAgent>().enabled = true;
