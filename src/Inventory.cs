@@ -407,7 +407,7 @@ public class Inventory :MonoBehaviour {
             {
                 // The reference test picks out the anchor Cell, whose friendly is itself, so a 2
                 // by 3 item counts once instead of six times.
-                if (data[x, y] != null && data[x, y].item.type == type && (object)data[x, y].friendly == (object)data[x, y])
+                if (data[x, y] != null && data[x, y].item.type == type && data[x, y].friendly == data[x, y])
                 {
                     count++;
                 }
@@ -423,7 +423,7 @@ public class Inventory :MonoBehaviour {
         {
             for (int x = 0; x < w_count; x++)
             {
-                if (data[x, y] != null && data[x, y].item.type == type && (object)data[x, y].friendly == (object)data[x, y])
+                if (data[x, y] != null && data[x, y].item.type == type && data[x, y].friendly == data[x, y])
                 {
                     _item[i] = data[x, y].item;
                     i++;
@@ -485,7 +485,7 @@ public class Inventory :MonoBehaviour {
         {
             for (int x = 0; x < w_count; x++)
             {
-                if (data[x, y] != null && (object)data[x, y].friendly == (object)data[x, y])
+                if (data[x, y] != null && data[x, y].friendly == data[x, y])
                 {
                     count++;
                 }
@@ -515,7 +515,7 @@ public class Inventory :MonoBehaviour {
             {
                 // Only the anchor square of each item adds its area, so a footprint is counted
                 // once however many squares it covers.
-                if (data[x, y] != null && (object)data[x, y].friendly == (object)data[x, y])
+                if (data[x, y] != null && data[x, y].friendly == data[x, y])
                 {count++;
                     weight = weight + (data[x, y].item.w * data[x, y].item.h);
                 }
@@ -558,7 +558,7 @@ public class Inventory :MonoBehaviour {
         {
             for (int x = 0; x < w_count; x++)
             {
-                if (data[x, y] != null && (object)data[x, y].friendly == (object)data[x, y])
+                if (data[x, y] != null && data[x, y].friendly == data[x, y])
                 {
                     _items.Add(data[x, y].item);
                 }

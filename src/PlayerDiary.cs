@@ -277,7 +277,7 @@ public class PlayerDiary : MonoBehaviour {
 			float height = mheight - pad*2;
 
 			// Scroll content height allows 32 pixels per entry of the open tab: 10 entries give 320.
-			float max_level = (float)(type == DiaryType.tasks ? tasks.Length : events.Length) * 32;
+			float max_level = (type == DiaryType.tasks ? tasks.Length : events.Length) * 32;
 		
 			// Clicking a tab switches type and swaps the tab backgrounds so the chosen tab looks
 			// pressed.

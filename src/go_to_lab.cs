@@ -23,9 +23,9 @@ public class go_to_lab : MonoBehaviour
 	{
 		if(c.tag == "Player")
 		{
-			((GameObject)c.gameObject).GetComponent<PlayerDiary>().DisableTask(1);
-			((GameObject)c.gameObject).GetComponent<PlayerDiary>().EnableEvent(1);
-			((GameObject)c.gameObject).GetComponent<PlayerDiary>().EnableTask(2);
+			c.gameObject.GetComponent<PlayerDiary>().DisableTask(1);
+			c.gameObject.GetComponent<PlayerDiary>().EnableEvent(1);
+			c.gameObject.GetComponent<PlayerDiary>().EnableTask(2);
 			Destroy(gameObject);
 		}
 	}

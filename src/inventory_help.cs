@@ -23,7 +23,7 @@ public class inventory_help : MonoBehaviour
 	{
 		if(c.tag == "Player")
 		{
-			((GameObject)c.gameObject).GetComponent<InventoryHelp>().EnableHelp();
+			c.gameObject.GetComponent<InventoryHelp>().EnableHelp();
 			Destroy(gameObject);
 		}
 	}

@@ -25,7 +25,7 @@ public class jump_hint : MonoBehaviour
 	{
 		if(col.transform.gameObject.tag == "Player")
 		{
-			((PlayerController)col.gameObject.GetComponent<PlayerController>()).ShowHint(Strings.jumpHelp, 250);
+			col.gameObject.GetComponent<PlayerController>().ShowHint(Strings.jumpHelp, 250);
 			Destroy(gameObject);
 		}
 	}

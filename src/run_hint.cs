@@ -25,7 +25,7 @@ public class run_hint : MonoBehaviour
 	{
 		if(col.transform.gameObject.tag == "Player")
 		{
-			((PlayerController)col.gameObject.GetComponent<PlayerController>()).ShowHint(Strings.runHelp, 250);
+			col.gameObject.GetComponent<PlayerController>().ShowHint(Strings.runHelp, 250);
 			Destroy(gameObject);
 		}
 	}

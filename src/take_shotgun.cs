@@ -18,7 +18,7 @@ public class take_shotgun : MonoBehaviour
 	{
 		if(show)
 		{
-			((PlayerController)GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>()).ShowHint(Strings.shotgunHint, 250);
+			GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().ShowHint(Strings.shotgunHint, 250);
 			show = false;
 		}
 	}

@@ -39,7 +39,7 @@ public class take_wrench : MonoBehaviour
 	{
 		if(show)
 		{
-			((PlayerController)GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>()).ShowHint(Strings.pressTab, 250);
+			GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>().ShowHint(Strings.pressTab, 250);
 			show = false;
 		}
 	}

@@ -300,12 +300,12 @@ public class weapon_controller : MonoBehaviour {
 				if (((Ammo)items[i]).size >= take) {
 					((Ammo)items[i]).size -= take;
 					if (((Ammo)items[i]).size <= 0) {
-						GetComponent<Inventory>().destroyItem(((Ammo)items[i]));
+						GetComponent<Inventory>().destroyItem(items[i]);
 					}
 					break;
 				} else {
 					take -= ((Ammo)items[i]).size;
-					GetComponent<Inventory>().destroyItem(((Ammo)items[i]));
+					GetComponent<Inventory>().destroyItem(items[i]);
 				}
 				
 			}
@@ -602,7 +602,7 @@ public class weapon_controller : MonoBehaviour {
 		if (wpn > -1 && wpn < weapons.Length) {
 			switchWeapon(weapons[wpn]);
 		} else {
-			switchWeapon((Weapon)null);
+			switchWeapon(null);
 		}
 	}
 	/// <summary>
