@@ -260,8 +260,7 @@ public class PlayerController : MonoBehaviour
                 if(CrossPlatformInputManager.GetButtonDown("Use") && hit.collider.gameObject.GetComponent<Item>().forInventory) { //Picking the item
                     // The item is deactivated, not destroyed, after a successful pickup. A full
                     // inventory leaves it in the world and shows a hint.
-                    bool temp = GetComponent<Inventory>().addItem(hit.collider.gameObject.GetComponent<Item>(), -1, -1);
-                    if(temp) {
+                    if(GetComponent<Inventory>().addItem(hit.collider.gameObject.GetComponent<Item>(), -1, -1)) {
                         AudioSource.PlayClipAtPoint(GetComponent<Inventory>().pickup_sound, transform.position);
                         deactivateItem(hit.collider.gameObject);
                     } else {

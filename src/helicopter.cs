@@ -34,7 +34,6 @@ public class helicopter : MonoBehaviour
 		{
 			return;
 		}
-		string text = string.Empty;
 		GUI.skin = skin;
 		GUI.depth = -999999;
 		// Alpha rises by a fixed 0.005 per OnGUI call, not by Time.deltaTime, so the fade still
@@ -46,8 +45,7 @@ public class helicopter : MonoBehaviour
 			GUI.Box(new Rect(0f, 0f, Screen.width, Screen.height), string.Empty);
 			return;
 		}
-		text = "Loading...";
-		GUI.Box(new Rect(0f, 0f, Screen.width, Screen.height), text);
+		GUI.Box(new Rect(0f, 0f, Screen.width, Screen.height), "Loading...");
 		if (load_level)
 		{
 			// The flag is cleared before GameBase.LoadLevel is called.

@@ -703,7 +703,7 @@ public class weapon_controller : MonoBehaviour {
 						zombie_controller zombie = hit.collider.transform.root.gameObject.GetComponent<zombie_controller> ();
 						switch (hit.collider.tag) {
 						case "zm_head":
-							GameObject bh;
+							GameObject headBlood;
 							if (zombieController != null) {
 								// The cast to int happens before the multiply or divide. A
 								// weaponDamage of 20.7 gives 100 for the head, 20 for the body, 5
@@ -713,41 +713,41 @@ public class weapon_controller : MonoBehaviour {
 							if (zombie != null) {
 								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage*5);
 							}
-							bh = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
-							bh.transform.up = hit.normal;
+							headBlood = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
+							headBlood.transform.up = hit.normal;
 							break;
 						case "zm_body":
-							GameObject tr;
+							GameObject bodyBlood;
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 							}
 							if (zombie != null) {
 								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 							}
-							tr = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
-							tr.transform.up = hit.normal;
+							bodyBlood = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
+							bodyBlood.transform.up = hit.normal;
 							break;
 						case "zm_hand":
-							GameObject kt;
+							GameObject handBlood;
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4); 
 							}
 							if (zombie != null) {
 								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 4);
 							}
-							kt = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
-							kt.transform.up = hit.normal;
+							handBlood = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
+							handBlood.transform.up = hit.normal;
 							break;
 						case "zm_leg":
-							GameObject zq;
+							GameObject legBlood;
 							if (zombieController != null) {
 								zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
 							}
 							if (zombie != null) {
 								zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage / 2);
 							}
-							zq = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
-							zq.transform.up = hit.normal;
+							legBlood = (GameObject)(Instantiate (bloodEffect, hit.point, Quaternion.LookRotation (hit.normal))); 
+							legBlood.transform.up = hit.normal;
 							break;
 						// Any other surface gets a dirt effect and a bullet mark unless it is
 						// tagged nomarks. The mark is parented to the hit transform so that it
@@ -755,13 +755,12 @@ public class weapon_controller : MonoBehaviour {
 						default:
 							if (hit.collider.tag != "nomarks") {
 								if (dirtEffect != null) {
-									GameObject de;
-									de = (GameObject)(Instantiate (dirtEffect, hit.point, Quaternion.LookRotation (hit.normal)));
+									Instantiate (dirtEffect, hit.point, Quaternion.LookRotation (hit.normal));
 								}
 								if (currentWeapon.bulletMark != null) {
-									GameObject bk;
-									bk = (GameObject)(Instantiate (currentWeapon.bulletMark, hit.point, Quaternion.LookRotation (hit.normal)));
-									bk.transform.parent = hit.transform;
+									GameObject mark;
+									mark = (GameObject)(Instantiate (currentWeapon.bulletMark, hit.point, Quaternion.LookRotation (hit.normal)));
+									mark.transform.parent = hit.transform;
 								}
 							}
 							break;
@@ -789,13 +788,12 @@ public class weapon_controller : MonoBehaviour {
 					}
 					if (hit.transform.root.tag != "nomarks") {
 						if (dirtEffect != null) {
-							GameObject de;
-							de = (GameObject)(Instantiate (dirtEffect, hit.point, Quaternion.LookRotation (hit.normal)));
+							Instantiate (dirtEffect, hit.point, Quaternion.LookRotation (hit.normal));
 						}
 						if (currentWeapon.bulletMark != null) {
-							GameObject bk;
-							bk = (GameObject)(Instantiate (currentWeapon.bulletMark, hit.point, Quaternion.LookRotation (hit.normal)));
-							bk.transform.parent = hit.transform;
+							GameObject mark;
+							mark = (GameObject)(Instantiate (currentWeapon.bulletMark, hit.point, Quaternion.LookRotation (hit.normal)));
+							mark.transform.parent = hit.transform;
 						}
 					}
 				} else {
@@ -829,24 +827,22 @@ public class weapon_controller : MonoBehaviour {
 								}
 								switch (collCurrent.tag) {
 								case "zm_head":
-									GameObject bh;
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5); 
 									}
 									if (zombie != null) {
 										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage * 5);
 									}
-									bh = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
+									Instantiate (bloodEffect, hitPoint, Quaternion.identity);
 									break;
 								case "zm_body":
-									GameObject tr;
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage); 
 									}
 									if (zombie != null) {
 										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
-									tr = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
+									Instantiate (bloodEffect, hitPoint, Quaternion.identity);
 									break;
 								case "zm_hand":
 									if (zombieController != null) {
@@ -855,17 +851,16 @@ public class weapon_controller : MonoBehaviour {
 									if (zombie != null) {
 										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
-									GameObject kt = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
+									Instantiate (bloodEffect, hitPoint, Quaternion.identity);
 									break;
 								case "zm_leg":
-									GameObject zq;
 									if (zombieController != null) {
 										zombieController.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
 									if (zombie != null) {
 										zombie.applyDamage ((int)currentWeapon.itemAsoc.weaponDamage);
 									}
-									zq = (GameObject)(Instantiate (bloodEffect, hitPoint, Quaternion.identity)); 
+									Instantiate (bloodEffect, hitPoint, Quaternion.identity);
 									break;
 								}
 								Rigidbody ri = collCurrent.gameObject.GetComponent<Rigidbody> ();
