@@ -975,8 +975,8 @@ public class Inventory :MonoBehaviour {
         float width = 1064;
         float height = 598;
 
-        if (Screen.width < 1064) width = Screen.width;
-        if (Screen.height < 598) height = Screen.height; 
+        if (Screen.width < width) width = Screen.width;
+        if (Screen.height < height) height = Screen.height; 
         float center = Screen.width / 2;
         Rect rect = new Rect(center - (width / 2), (Screen.height / 2) - (height / 2), width, height);
         Vector3 tPos = new Vector3(rect.x, rect.y, 0);
@@ -2472,7 +2472,7 @@ public class Inventory :MonoBehaviour {
                         GetComponent<InventoryHelp>().EnableHelp();
                     }
 
-                    GetComponent<HUD>().drawHealthBar(new Vector2(0,0),height);
+                    GetComponent<HUD>().drawHealthBar(Vector2.zero,height);
                 }
 
 

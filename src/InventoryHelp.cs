@@ -51,8 +51,8 @@ public class InventoryHelp : MonoBehaviour {
 			// The 600x550 box shrinks on small screens, for example to 580 wide on a 580-pixel
 			// screen, or to height minus 20 on a short one.
 			float w = 600; float h = 550;
-			if (Screen.width < 600) w = Screen.width;
-			if (Screen.height < 550) h = Screen.height - 20;
+			if (Screen.width < w) w = Screen.width;
+			if (Screen.height < h) h = Screen.height - 20;
 			float x = Screen.width / 2;
 			float y = 20;
 

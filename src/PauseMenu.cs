@@ -73,7 +73,7 @@ public class PauseMenu : MonoBehaviour
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), black);
         else
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), red);
-        GUI.color = new Color(1, 1, 1, 1);
+        GUI.color = Color.white;
 
         GUI.Label(new Rect(0, Screen.height - 120, Screen.width, 100), Strings.pauseHelp);
 

@@ -429,7 +429,7 @@ public class PlayerController : MonoBehaviour
     
     void OnGUI() {
         GUI.skin = skin;
-        GUI.color = new Color(1, 1, 1, 1);
+        GUI.color = Color.white;
         // Nothing is drawn while time is stopped, so the pause and game-over screens are not
         // covered.
         if(Time.timeScale > 0) {
@@ -458,7 +458,7 @@ public class PlayerController : MonoBehaviour
             if(hint_counter > 0 && !GetComponent<Inventory>().opened && task_counter <= 0 && !showHelp) {
                 GUI.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                 GUI.Label(new Rect(Screen.width/2 - 150 + 1, 251, 300, 120), hint);
-                GUI.color = new Color(1, 1, 1, 1);
+                GUI.color = Color.white;
                 GUI.Label(new Rect(Screen.width/2 - 150, 250, 300, 120), hint);
             }
             
@@ -466,7 +466,7 @@ public class PlayerController : MonoBehaviour
             if(!string.IsNullOrEmpty(lk_msg)) {
                 GUI.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                 GUI.Label(new Rect(Screen.width/2 - 150 + 1, 451, 300, 120), lk_msg);
-                GUI.color = new Color(1, 1, 1, 1);
+                GUI.color = Color.white;
                 GUI.Label(new Rect(Screen.width/2 - 150, 450, 300, 120), lk_msg);
             }
             

@@ -72,7 +72,7 @@ public class zombie_move : MonoBehaviour {
 		// A value this large puts every distance inside both the chase and the see range, so a
 		// hard target is chased from anywhere on the map.
 		if(hardTarget) {
-			findDistance = 2147483647.0f;
+			findDistance = int.MaxValue;
 			seeDistance = findDistance;
 		}
 	}

@@ -61,7 +61,7 @@ public class zombie_spawner : MonoBehaviour {
 		
 		// A distance this large means spawned zombies always chase the player. runAtStart also
 		// forces the running animations.
-		zmb_.GetComponent<ZombieController>().findDistance = 2147483647.0f;
+		zmb_.GetComponent<ZombieController>().findDistance = int.MaxValue;
 		if(runAtStart) {
 			zmb_.GetComponent<ZombieController>().onlyRun = true;
 		}
