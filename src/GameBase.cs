@@ -87,12 +87,12 @@ public class GameBase : MonoBehaviour {
 		SceneManager.LoadScene(name,LoadSceneMode.Single);
 	}
 
-	public static void LoadLevel(int name){
+	public static void LoadLevel(int buildIndex){
 		Item[] itemsInScene = FindObjectsOfType<Item> ();
 		foreach (Item i in itemsInScene) {
 			Destroy (i.gameObject);
 		}
-		SceneManager.LoadScene (name, LoadSceneMode.Single);
+		SceneManager.LoadScene (buildIndex, LoadSceneMode.Single);
 	}
 
 	/// <summary>
@@ -212,10 +212,10 @@ public class GameBase : MonoBehaviour {
 		// catch and is only logged, so callers such as LoadLevel carry on.
 		try{
 		FileStream file = new FileStream (path, FileMode.Create, FileAccess.Write);
-		XmlSerializer bf = createSerializer();
+		XmlSerializer serializer = createSerializer();
 		try
 		{
-			bf.Serialize(file, SaveList);
+			serializer.Serialize(file, SaveList);
 		}
 		catch (System.InvalidOperationException e) {
 			print("Failed to serialize. Reason: " + e.Message);
@@ -242,8 +242,8 @@ public class GameBase : MonoBehaviour {
 
 		FileStream file = new FileStream (path, FileMode.Open, FileAccess.Read);
 		try {
-			XmlSerializer bf = createSerializer();
-			SaveList = (List<System.Object>) bf.Deserialize (file);
+			XmlSerializer serializer = createSerializer();
+			SaveList = (List<System.Object>) serializer.Deserialize (file);
 		} catch (System.InvalidOperationException e) {
 			print ("Failed to deserialize. Reason: " + e.Message);
 			throw;

@@ -83,7 +83,7 @@ public class PauseMenu : MonoBehaviour
             GUI.Label(new Rect(0, 100, Screen.width, 64), Strings.pause, headerStyle);
             GUI.DrawTexture(new Rect(Screen.width / 2 - 150, 100 + 45, 300, 20), line);
             GUILayout.BeginArea(new Rect(Screen.width / 2 - 200, (100 + 90), 400, 400));
-            if (GUILayout.Button(Strings.continueg))
+            if (GUILayout.Button(Strings.continueGame))
             {
                 Hide();
             }

@@ -185,14 +185,14 @@ public class PlayerDiary : MonoBehaviour {
 	public void EnableEvent(int c){
 		foreach(DiaryCalendar ent in events){
 			if(ent.code == c){
-				string temp = ent.title;
+				string title = ent.title;
 				// Language 0, which is also the default when the preference is unset, selects the
 				// English fields; any other value selects title and text.
 				if(PlayerPrefs.GetInt("Language",0) == 0){
-					temp = ent.title_en;
+					title = ent.title_en;
 				}
 				ent.visible = true;
-				drawable_text = Strings.diaryEvent + System.Environment.NewLine + temp;
+				drawable_text = Strings.diaryEvent + System.Environment.NewLine + title;
 				time = draw_time;
 				playSound(addEvent);
 				break;
@@ -401,11 +401,11 @@ public class PlayerDiary : MonoBehaviour {
 					// Notice text is drawn at 80% opacity, and the colour is reset to white
 					// afterwards.
 					GUI.contentColor = new Color(1,1,1,0.8f);
-					string temp = string.Empty;
+					string title = string.Empty;
 					if(drawable_calendar != null){
-						temp = drawable_calendar.title;
+						title = drawable_calendar.title;
 						if(PlayerPrefs.GetInt("Language",0) == 0){
-							temp = drawable_calendar.title_en;
+							title = drawable_calendar.title_en;
 						}
 					}
 					// With a task entry, the notice reads Strings.diaryTask plus the task title,
@@ -413,9 +413,9 @@ public class PlayerDiary : MonoBehaviour {
 					// text is shown alone.
 					if(drawable_calendar != null){
 						if(!string.IsNullOrEmpty(drawable_text))
-							GUI.Label(new Rect(0,100,Screen.width,300), Strings.diaryTask + temp + System.Environment.NewLine + System.Environment.NewLine + drawable_text, centered_label);
+							GUI.Label(new Rect(0,100,Screen.width,300), Strings.diaryTask + title + System.Environment.NewLine + System.Environment.NewLine + drawable_text, centered_label);
 						else
-							GUI.Label(new Rect(0,100,Screen.width,300), Strings.diaryTask + temp, centered_label);
+							GUI.Label(new Rect(0,100,Screen.width,300), Strings.diaryTask + title, centered_label);
 					} else {
 						GUI.Label(new Rect(0,100,Screen.width,300), drawable_text, centered_label);
 					}

@@ -199,7 +199,7 @@ public class Strings : MonoBehaviour
 	/// <summary>
 	/// Pause label
 	/// </summary>
-	public static string continueg
+	public static string continueGame
 	{
 		get
 		{

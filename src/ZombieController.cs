@@ -346,12 +346,12 @@ public class ZombieController : MonoBehaviour
                 }
                 
                 // The range is twice the clip count, so a death sound plays half the time. With 3
-                // clips randd is 0 to 5: 0 to 2 pick a clip and 3 to 5 stay silent. With no clips
-                // randd is 0 and nothing plays.
-                var randd = Random.Range(0, death_sounds.Length * 2);
-                if (randd < death_sounds.Length)
+                // clips rand is 0 to 5: 0 to 2 pick a clip and 3 to 5 stay silent. With no clips
+                // rand is 0 and nothing plays.
+                var rand = Random.Range(0, death_sounds.Length * 2);
+                if (rand < death_sounds.Length)
                 {
-                    sound.clip = death_sounds[randd];
+                    sound.clip = death_sounds[rand];
                     sound.Play();
                 }
                 if (OnDeath != null)

@@ -16,10 +16,10 @@ public class bunker_lift : MonoBehaviour
 	public void start()
 	{
 		block.SetActive(true);
-		GameObject gameObject = GameObject.Find("LiftPlayerPos");
+		GameObject liftPlayerPos = GameObject.Find("LiftPlayerPos");
 		// Each start call raises the marker by 0.12 and stop never lowers it, so two starts leave
 		// it 0.24 higher.
-		gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + 0.12f, gameObject.transform.position.z);
+		liftPlayerPos.transform.position = new Vector3(liftPlayerPos.transform.position.x, liftPlayerPos.transform.position.y + 0.12f, liftPlayerPos.transform.position.z);
 		GameObject.FindGameObjectWithTag("Player").GetComponent<FirstPersonController>().m_UseHeadBob = false;
 		work = true;
 	}
@@ -35,10 +35,10 @@ public class bunker_lift : MonoBehaviour
 	{
 		if (work)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
-			GameObject gameObject2 = GameObject.Find("LiftPlayerPos");
+			GameObject player = GameObject.FindGameObjectWithTag("Player");
+			GameObject liftPlayerPos = GameObject.Find("LiftPlayerPos");
 			// Only y is copied, so the player keeps their own x and z while riding.
-			gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject2.transform.position.y, gameObject.transform.position.z);
+			player.transform.position = new Vector3(player.transform.position.x, liftPlayerPos.transform.position.y, player.transform.position.z);
 		}
 	}
 

@@ -23,8 +23,8 @@ public class lab05_lift_scenario : MonoBehaviour
 		// turns off head bob, but leaves work false.
 		if (lockPlayer == "y")
 		{
-			GameObject gameObject = GameObject.Find("LiftPlayerPos");
-			gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + 0.12f, gameObject.transform.position.z);
+			GameObject liftPlayerPos = GameObject.Find("LiftPlayerPos");
+			liftPlayerPos.transform.position = new Vector3(liftPlayerPos.transform.position.x, liftPlayerPos.transform.position.y + 0.12f, liftPlayerPos.transform.position.z);
 			work = true;
 		}
 		GameObject.FindGameObjectWithTag("Player").GetComponent<FirstPersonController>().m_UseHeadBob = false;
@@ -52,9 +52,9 @@ public class lab05_lift_scenario : MonoBehaviour
 	{
 		if (work)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
-			GameObject gameObject2 = GameObject.Find("LiftPlayerPos");
-			gameObject.transform.position = new Vector3(gameObject.transform.position.x, gameObject2.transform.position.y, gameObject.transform.position.z);
+			GameObject player = GameObject.FindGameObjectWithTag("Player");
+			GameObject liftPlayerPos = GameObject.Find("LiftPlayerPos");
+			player.transform.position = new Vector3(player.transform.position.x, liftPlayerPos.transform.position.y, player.transform.position.z);
 		}
 	}
 

@@ -11,10 +11,10 @@ public class take_shotgun : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		GetComponent<shotgun>().OnTake += Take_wrench_OnTake;
+		GetComponent<shotgun>().OnTake += Take_shotgun_OnTake;
 	}
 
-	void Take_wrench_OnTake ()
+	void Take_shotgun_OnTake ()
 	{
 		if(show)
 		{

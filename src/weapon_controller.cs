@@ -313,20 +313,20 @@ public class weapon_controller : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// weaponExists ends false as soon as any entry is enabled. The search then starts after
+	/// noWeaponEnabled ends false as soon as any entry is enabled. The search then starts after
 	/// weaponIndex, wraps past the end and draws the first enabled entry. If that is the current
 	/// weapon, switchWeapon ignores it. With nothing enabled, or the inventory open,
 	/// switchWeapon(-1) puts the weapon away.
 	/// </summary>
 	public void switchToAvailableWeapon () {
-		bool weaponExists = true;
+		bool noWeaponEnabled = true;
 		foreach (Weapon wpn in weapons) {
 			if (wpn.enabled) {
-				weaponExists = false;break;
+				noWeaponEnabled = false;break;
 			}
 		}
 
-		if (!weaponExists && !GetComponent<Inventory>().opened) {
+		if (!noWeaponEnabled && !GetComponent<Inventory>().opened) {
 			try {
 				int i = weaponIndex + 1;
 				if (i > weapons.Length - 1) {
@@ -347,16 +347,16 @@ public class weapon_controller : MonoBehaviour {
 	}
 
 	void Update () {
-		bool weaponExists = true;
+		bool noWeaponEnabled = true;
 		foreach (Weapon wpn in weapons) {
 			if (wpn.enabled) {
-				weaponExists = false;break;
+				noWeaponEnabled = false;break;
 			}
 		}
 		// Cycling is only possible with some weapon enabled and the inventory and help closed. E
 		// and scrolling down move forward, scrolling up moves backward, and both wrap at the ends
 		// of weapons.
-		if (!weaponExists && !GetComponent<Inventory>().opened && !GetComponent<InventoryHelp> ().enabled) {
+		if (!noWeaponEnabled && !GetComponent<Inventory>().opened && !GetComponent<InventoryHelp> ().enabled) {
 			if (Input.GetKeyDown(KeyCode.E)) {
 				try {
 					int i = weaponIndex + 1;
@@ -691,7 +691,7 @@ public class weapon_controller : MonoBehaviour {
 				if (currentWeapon.itemAsoc.item_health < 0) currentWeapon.itemAsoc.item_health = 0;
 			}
 			if (currentWeapon.type != weaponType.knife) {
-				for (int sdf = 0; sdf < currentWeapon.bulletsPerShot; sdf++) {
+				for (int shot = 0; shot < currentWeapon.bulletsPerShot; shot++) {
 					RaycastHit hit;
 					Ray ray = Camera.main.ScreenPointToRay (new Vector3 (Screen.width / 2 + Random.Range (-currentWeapon.fireRadius, currentWeapon.fireRadius), Screen.height / 2 + Random.Range (-currentWeapon.fireRadius, currentWeapon.fireRadius), 0));
 					int rayDistance = 100;
@@ -925,10 +925,10 @@ public class weapon_controller : MonoBehaviour {
 			// The broken notice spans the screen width 100 pixels above centre for as long as
 			// weapon_damaged counts down.
 			if (weapon_damaged > 0) {
-				GUIStyle stlye = new GUIStyle ();
-				stlye.alignment = TextAnchor.UpperCenter;
-				stlye.normal.textColor = Color.white;
-				GUI.Label (new Rect (0, Screen.height / 2 - 100, Screen.width, 40), Strings.weaponBroken, stlye);
+				GUIStyle style = new GUIStyle ();
+				style.alignment = TextAnchor.UpperCenter;
+				style.normal.textColor = Color.white;
+				GUI.Label (new Rect (0, Screen.height / 2 - 100, Screen.width, 40), Strings.weaponBroken, style);
 			}
 		}
 	}

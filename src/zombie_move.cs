@@ -112,10 +112,10 @@ public class zombie_move : MonoBehaviour {
 			if(timer < walkPeriod) {
 				timer++;
 			} else {
-				float tempWalkSpeed = Random.Range(minWalkDistance + agent.stoppingDistance, maxWalkDistance + agent.stoppingDistance);
-				Vector2 temp = Random.insideUnitCircle * tempWalkSpeed;
+				float walkDistance = Random.Range(minWalkDistance + agent.stoppingDistance, maxWalkDistance + agent.stoppingDistance);
+				Vector2 offset = Random.insideUnitCircle * walkDistance;
 				
-				Vector3 finalPos = transform.position + new Vector3 (temp.x, 0.0f, temp.y);
+				Vector3 finalPos = transform.position + new Vector3 (offset.x, 0.0f, offset.y);
 				agent.destination = finalPos;
 				
 				agent.speed = speed;
@@ -146,9 +146,9 @@ public class zombie_move : MonoBehaviour {
 			// seeDistance from its head is the player. Walls or other objects in between leave it
 			// in walk().
 			if(useRaycast) {
-				Collider temp = checkRay(seeDistance);
-				if(temp != null) {
-					if(temp.transform.tag == "Player") {
+				Collider seen = checkRay(seeDistance);
+				if(seen != null) {
+					if(seen.transform.tag == "Player") {
 						action();
 					} else {
 						walk();
@@ -255,9 +255,9 @@ public class zombie_move : MonoBehaviour {
 		if(dist < attackDistance) { //if distance to player less than attack distance
 			
 			/*Attack*/
-			Collider temp_ = checkRay(attackDistance);
-			if(temp_ != null) {
-				if(temp_.tag == "Player" && !attack) {
+			Collider hit = checkRay(attackDistance);
+			if(hit != null) {
+				if(hit.tag == "Player" && !attack) {
 					if(attack_counter > 0) {
 						attack_counter--;
 					} else {
@@ -281,8 +281,8 @@ public class zombie_move : MonoBehaviour {
 						if(target.tag == "Player") {
 							target.GetComponent<PlayerController>().applyDamage(damage);
 						}
-						if(temp_ != null) {
-							transform.rotation = Quaternion.LookRotation(temp_.transform.position - transform.GetChild(0).position);
+						if(hit != null) {
+							transform.rotation = Quaternion.LookRotation(hit.transform.position - transform.GetChild(0).position);
 						}
 					}
 				}

@@ -54,16 +54,16 @@ public class zombie_spawner : MonoBehaviour {
 		}
 	}
 	
-	public void Spawn(GameObject obj) {
+	public void Spawn(GameObject spawnPoint) {
 		int rand = UnityEngine.Random.Range(0, zombies.Length);
-		GameObject zmb = zombies[rand];
-		GameObject zmb_ = (GameObject)Instantiate(zmb, obj.transform.position, Quaternion.identity);
+		GameObject prefab = zombies[rand];
+		GameObject zombie = (GameObject)Instantiate(prefab, spawnPoint.transform.position, Quaternion.identity);
 		
 		// A distance this large means spawned zombies always chase the player. runAtStart also
 		// forces the running animations.
-		zmb_.GetComponent<ZombieController>().findDistance = int.MaxValue;
+		zombie.GetComponent<ZombieController>().findDistance = int.MaxValue;
 		if(runAtStart) {
-			zmb_.GetComponent<ZombieController>().onlyRun = true;
+			zombie.GetComponent<ZombieController>().onlyRun = true;
 		}
 	}
 	
