@@ -192,13 +192,13 @@ public class Inventory :MonoBehaviour {
     }
 
     /// <summary>
-    /// Places item in the backpack and returns whether it did. With __x and __y both -1, it uses
-    /// the first free spot found by a scan. With a target, it uses only that spot and returns false
-    /// if any covered square is taken, without falling back to the scan. An item owned by another
-    /// object while a trader storage is open is bought instead of just moved. On success the anchor
-    /// gets draw and item.Take() is called.
+    /// Places item in the backpack and returns whether it did. With target_x and target_y both -1,
+    /// it uses the first free spot found by a scan. With a target, it uses only that spot and
+    /// returns false if any covered square is taken, without falling back to the scan. An item
+    /// owned by another object while a trader storage is open is bought instead of just moved. On
+    /// success the anchor gets draw and item.Take() is called.
     /// </summary>
-    public bool addItem(Item item,int __x,int __y)
+    public bool addItem(Item item,int target_x,int target_y)
     {
          // Stays -1 until the scan below finds a top-left corner where the whole footprint fits.
          int x=-1, y=-1;
@@ -252,14 +252,14 @@ public class Inventory :MonoBehaviour {
 
         // A target must have its whole footprint inside the grid, because this path does not check
         // bounds. The OnGUI drop code checks bounds before it calls with a target.
-        if (__x > -1 && __y > -1)
+        if (target_x > -1 && target_y > -1)
         {
             bool free = true;
             // Unlike the scan, this loop keeps going after it finds a taken square. The outcome is
             // the same: free ends false if any covered square is occupied.
-            for (int i = __y; i < __y + item.h; i++)
+            for (int i = target_y; i < target_y + item.h; i++)
             {
-                for (int j = __x; j < __x + item.w; j++)
+                for (int j = target_x; j < target_x + item.w; j++)
                 {
                     if (data[j, i] != null)
                     {
@@ -291,7 +291,7 @@ public class Inventory :MonoBehaviour {
                                         // The seller is reached through item.owner, so on this
                                         // path the owner object must carry a Storage component.
                                         item.owner.GetComponent<Storage>().money += item.cost;
-                                        placeItem(item, __x, __y);
+                                        placeItem(item, target_x, target_y);
                                     }
                                     else
                                     {
@@ -300,18 +300,18 @@ public class Inventory :MonoBehaviour {
                                 }
                                 else return false;
                             }
-                            else placeItem(item, __x, __y);
+                            else placeItem(item, target_x, target_y);
                         }
-                        else placeItem(item, __x, __y);                        
+                        else placeItem(item, target_x, target_y);                        
                     }
-                    else placeItem(item, __x, __y);
+                    else placeItem(item, target_x, target_y);
                 }
-                else placeItem(item, __x, __y);
+                else placeItem(item, target_x, target_y);
 
                 // Set after placeItem because placeItem creates fresh Cells. Only the anchor is
                 // flagged, which is what lets OnGUI draw the item's image once across its whole
                 // footprint.
-                data[__x, __y].draw = true;
+                data[target_x, target_y].draw = true;
                 item.Take();
                 return true;
             }
@@ -2144,9 +2144,9 @@ public class Inventory :MonoBehaviour {
                         }
                     }
                 }
-                GUIStyle ___style = new GUIStyle(guiSkin.box);
-                ___style.alignment = TextAnchor.UpperCenter;
-                GUI.Box(b_r, Strings.drop, ___style);
+                GUIStyle drop_style = new GUIStyle(guiSkin.box);
+                drop_style.alignment = TextAnchor.UpperCenter;
+                GUI.Box(b_r, Strings.drop, drop_style);
                 // contentColor is reset after drawing so the red does not carry over to later
                 // controls.
                 GUI.contentColor = Color.white;

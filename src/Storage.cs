@@ -59,7 +59,7 @@ public class Storage : MonoBehaviour {
 	/// Pass -1 for both coordinates to auto-place. Returns false if the item does not fit or a
 	/// trader cannot afford it.
 	/// </summary>
-	public bool addItem(Item item, int __x, int __y) {
+	public bool addItem(Item item, int target_x, int target_y) {
 		int avail_x = -1;
 		int avail_y = -1;
 
@@ -95,11 +95,11 @@ public class Storage : MonoBehaviour {
 		}
 
 		// An explicit position ignores the scan result and must fit inside the grid on free cells.
-		if (__x > -1 && __y > -1) {
-			bool isSetSelection = ((__x + item.w) <= w_count) && ((__y + item.h) <= h_count);
+		if (target_x > -1 && target_y > -1) {
+			bool isSetSelection = ((target_x + item.w) <= w_count) && ((target_y + item.h) <= h_count);
 			if (isSetSelection) {
-				for (int iy=__y; iy<__y + item.h; iy++) {
-					for (int ix=__x; ix<__x + item.w; ix++) {
+				for (int iy=target_y; iy<target_y + item.h; iy++) {
+					for (int ix=target_x; ix<target_x + item.w; ix++) {
 						if (this.data[ix,iy] != null) {
 							isSetSelection = false;
 						}
@@ -114,18 +114,18 @@ public class Storage : MonoBehaviour {
 						if (item.sales && money >= item.cost) {
 							money -= item.cost;
 							item.owner.GetComponent<Inventory>().money += item.cost;
-							placeItem(item, __x, __y);
+							placeItem(item, target_x, target_y);
 						} else {
 							return false;
 						}
 					} else {
-						placeItem(item, __x, __y);
+						placeItem(item, target_x, target_y);
 					}
 				} else {
-					placeItem(item, __x, __y);
+					placeItem(item, target_x, target_y);
 				}
 				// Only the anchor cell is marked for drawing.
-				this.data[__x,__y].draw = true;
+				this.data[target_x,target_y].draw = true;
 				return true;
 			} else {
 				return false;
