@@ -1,4 +1,4 @@
-// The host's part for the player's own jobs in lab_01: a candy that is eaten on sight (not meant
+// The host's part for what the player meets in lab_01: a candy that is eaten on sight (not meant
 // for the inventory; turn back-left with MouseX=-45 to see it) and the "Dummy" trigger that clears
 // the hint (left of the run hint: walk forward to it, then left).
 using UnityEngine;

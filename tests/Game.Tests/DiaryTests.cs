@@ -2,7 +2,7 @@ using System;
 
 namespace Game.Tests
 {
-    /// <summary>The diary's entries and notices, and reading it (issue 8, jobs 1 and 2; notes are read in InventoryTests).</summary>
+    /// <summary>The diary's entries and notices, and reading it (notes are read in InventoryTests).</summary>
     public class DiaryTests
     {
         static readonly string NL = Environment.NewLine;

@@ -3,7 +3,7 @@ using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
 {
-    /// <summary>The inventory panel (issue 5), driven by typed keys and mouse lines through the example's level.</summary>
+    /// <summary>The inventory panel, driven by typed keys and mouse lines through the example's level.</summary>
     public class InventoryTests
     {
         /// <summary>Backpack square (x, y): the squares are the drawn textures (inv_w + 2) / w_count wide, row by row.</summary>

@@ -3,8 +3,8 @@ using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
 {
-    /// <summary>The pause menu, its settings, leaving, the game-over screen and the inventory help
-    /// (issue 9), clicked where the GUI drew them.</summary>
+    /// <summary>The pause menu, its settings, leaving, the game-over screen and the inventory help,
+    /// clicked where the GUI drew them.</summary>
     public class MenuTests
     {
         [Fact]

@@ -2,7 +2,7 @@ using static Game.Tests.InventoryTests;
 
 namespace Game.Tests
 {
-    /// <summary>Storage chests and traders (issue 6): the example's chest right of the start and trader left of it.</summary>
+    /// <summary>Storage chests and traders: the example's chest right of the start and trader left of it.</summary>
     public class StorageTests
     {
         static Storage Chest { get { return Level.storage.GetComponent<Storage>(); } }

@@ -3,8 +3,8 @@ using static Game.Tests.DiaryTests;
 
 namespace Game.Tests
 {
-    /// <summary>The story and hint scripts (issue 8, jobs 4 and 5), by kind: scene starts, story
-    /// events, hints, the wrench's door and the one-shot triggers of the corridor behind the start.</summary>
+    /// <summary>The story and hint scripts, by kind: scene starts, story events, hints, the wrench's
+    /// door and the one-shot triggers of the corridor behind the start.</summary>
     public class StoryTests
     {
         static readonly string NL = Environment.NewLine;

@@ -1,6 +1,6 @@
 namespace Game.Tests
 {
-    /// <summary>The weapons (issue 7): weapon items equipped from the Tab inventory, fired at the level.</summary>
+    /// <summary>The weapons: weapon items equipped from the Tab inventory, fired at the level.</summary>
     public class WeaponTests
     {
         static weapon_controller.Weapon W { get { return Wc.currentWeapon; } }
