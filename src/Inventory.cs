@@ -2153,10 +2153,6 @@ public class Inventory :MonoBehaviour {
 
                 GUI.Label(new Rect(15, 10, 200, 40), Strings.inventory);
 
-                GUIStyle t = new GUIStyle();
-                t.normal.textColor = Color.yellow;
-                t.alignment = TextAnchor.UpperRight;
-
                 // Squares are (inv_w + 2) / w_count wide and square. With inv_w at 482 and 8
                 // columns that is 60.5 pixels, so 10 rows make tw = 605, taller than the 508-pixel
                 // view, and the grid scrolls.
