@@ -7,9 +7,6 @@ public class WeaponItem : Item {
     public float weaponDamage = 5f;
     public float weaponReliability = 10f;
 
-    public WeaponItem() {
-    }
-
     private void Start() {
     }
 

@@ -7,9 +7,6 @@ namespace DigitalRuby.PyroParticles {
     public class FireCollisionForwardScript : MonoBehaviour {
         public ICollisionHandler CollisionHandler;
 
-        public FireCollisionForwardScript() {
-        }
-
         public void OnCollisionEnter(Collision col) {
             CollisionHandler.HandleCollision(gameObject, col);
         }

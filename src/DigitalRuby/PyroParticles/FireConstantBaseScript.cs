@@ -9,10 +9,6 @@ namespace DigitalRuby.PyroParticles
 {
     public class FireConstantBaseScript : FireBaseScript
     {
-        public FireConstantBaseScript()
-        {
-        }
-
         protected override void Awake()
         {
             base.Awake();
