@@ -1771,22 +1771,22 @@ public class Inventory :MonoBehaviour {
 
                     GUI.Label(new Rect(width - inv_w - 50, 10, 200, 40), st_label);
 
-                    // hp_r1 spans the storage panel's bottom bar and holds the take-all button.
-                    // hp_r2 is narrower and holds the trader's money label.
-                    Rect hp_r1 = new Rect(st_x + 5, height - 45, st_w - 10, 35);
-                    Rect hp_r2 = new Rect(st_x + 10, height - 45, inv_w - 55, 35);
+                    // take_all_r spans the storage panel's bottom bar and holds the take-all
+                    // button. money_r is narrower and holds the trader's money label.
+                    Rect take_all_r = new Rect(st_x + 5, height - 45, st_w - 10, 35);
+                    Rect money_r = new Rect(st_x + 10, height - 45, inv_w - 55, 35);
 
                     // A trader shows storage.money with a RUB suffix, and any other storage gets a
                     // take-all button instead.
                     if (storage.trader)
                     {
-                        GUI.Label(hp_r2, "Средства персонажа: " + storage.money + " RUB");
+                        GUI.Label(money_r, "Средства персонажа: " + storage.money + " RUB");
                     }
                     else
                     {
                         GUIStyle _style = new GUIStyle(guiSkin.box);
                         _style.alignment = TextAnchor.UpperCenter;
-                        if (GUI.Button(hp_r1, Strings.takeAll, _style))
+                        if (GUI.Button(take_all_r, Strings.takeAll, _style))
                         {
                             // Take all moves each storage item that fits into the backpack and
                             // removes it from the storage only when addItem succeeded, so items
