@@ -313,22 +313,22 @@ public class PlayerDiary : MonoBehaviour {
 				for(int i =0;i<events.Length;i++){
 					DiaryCalendar ev = events[i];
 					if(ev.visible){
-						string title2 = string.Empty;
+						string button_title = string.Empty;
 						string title = ev.title;
 						if(PlayerPrefs.GetInt("Language",0) == 0){
 							title = ev.title_en;
 						}
 						// A leading star marks an entry that has not been opened yet.
 						if(ev.first){
-							title2 = "*" + title;
+							button_title = "*" + title;
 						} else {
-							title2 = title;
+							button_title = title;
 						}
 						
 						// Any exception while drawing a button is discarded, so the loop goes on
 						// to the remaining entries.
 						try{
-						if(GUILayout.Button(title2,style)){
+						if(GUILayout.Button(button_title,style)){
 							string textAdd = ev.text;
 							if(PlayerPrefs.GetInt("Language",0) == 0){
 								textAdd = ev.text_en;
@@ -347,19 +347,19 @@ public class PlayerDiary : MonoBehaviour {
 				for(int i =0;i<tasks.Length;i++){
 					DiaryCalendar ev = tasks[i];
 					if(ev.visible){
-						string title2 = string.Empty;
+						string button_title = string.Empty;
 						string title = ev.title;
 						if(PlayerPrefs.GetInt("Language",0) == 0){
 							title = ev.title_en;
 						}
 						if(ev.first){
-							title2 = "*" + title;
+							button_title = "*" + title;
 						} else {
-							title2 = title;
+							button_title = title;
 						}
 						
 						try{
-						if(GUILayout.Button(title2,style)){
+						if(GUILayout.Button(button_title,style)){
 							string textAdd = ev.text;
 							if(PlayerPrefs.GetInt("Language",0) == 0){
 								textAdd = ev.text_en;
