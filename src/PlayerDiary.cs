@@ -37,7 +37,7 @@ public class PlayerDiary : MonoBehaviour {
 	public AudioClip diaryClose;
 	public AudioClip addEvent;
 	public DiaryType type = DiaryType.events;
-	private GUIStyle style,style2,closeBtn,lbl,lbl2,centered_label;
+	private GUIStyle style,style2,closeBtn,events_tab,tasks_tab,centered_label;
 	
 	private Vector2 scroll1,scroll2;
 	
@@ -69,7 +69,7 @@ public class PlayerDiary : MonoBehaviour {
 	private DiaryCalendar drawable_calendar;
 	private float draw_time = 40f;
 	private string drawable_text = string.Empty;
-	private GameObject obj;
+	private GameObject audio_player;
 	
 	/// <summary>
 	/// Any non-empty value makes OnGUI draw the note panel, whether or not the diary is open.
@@ -80,10 +80,10 @@ public class PlayerDiary : MonoBehaviour {
 	/// for every notice sound.
 	/// </summary>
 	void Awake(){
-		obj = new GameObject("DiaryAudioPlayer");
-		obj.AddComponent<AudioSource> ();
-		obj.GetComponent<AudioSource> ().playOnAwake = false;
-		obj.transform.SetParent (transform);
+		audio_player = new GameObject("DiaryAudioPlayer");
+		audio_player.AddComponent<AudioSource> ();
+		audio_player.GetComponent<AudioSource> ().playOnAwake = false;
+		audio_player.transform.SetParent (transform);
 	}
 	void Start () {
 		// Both lists are reversed once, so the last entry set in the inspector is drawn first.
@@ -93,8 +93,8 @@ public class PlayerDiary : MonoBehaviour {
 		cal = new List<DiaryCalendar> (tasks);
 		cal.Reverse ();
 		tasks = cal.ToArray ();
-		// Styles are built from the skin once here. lbl styles the events tab and lbl2 the tasks
-		// tab, and the pressed texture marks the tab that type selects.
+		// Styles are built from the skin once here. events_tab styles the events tab and tasks_tab
+		// the tasks tab, and the pressed texture marks the tab that type selects.
 		centered_label = new GUIStyle(skin.label);
 		centered_label.alignment = TextAnchor.UpperCenter;
 		centered_label.normal.textColor = Color.white;
@@ -106,36 +106,36 @@ public class PlayerDiary : MonoBehaviour {
 		closeBtn.hover.background = closeButtonHov;
 		closeBtn.active.background = closeButton;
 		
-		lbl = new GUIStyle(style2);
-		lbl.normal.background = label;
-		lbl.hover.background = label;
-		lbl.active.background = label_hov;
-		lbl.alignment = TextAnchor.MiddleLeft;
-		lbl.contentOffset = new Vector2(8, 0);
-		lbl.normal.textColor = Color.white;
-		lbl.hover.textColor = Color.white;
-		lbl.active.textColor = Color.white;
+		events_tab = new GUIStyle(style2);
+		events_tab.normal.background = label;
+		events_tab.hover.background = label;
+		events_tab.active.background = label_hov;
+		events_tab.alignment = TextAnchor.MiddleLeft;
+		events_tab.contentOffset = new Vector2(8, 0);
+		events_tab.normal.textColor = Color.white;
+		events_tab.hover.textColor = Color.white;
+		events_tab.active.textColor = Color.white;
 		
-		lbl2 = new GUIStyle(style2);
-		lbl2.normal.background = label;
-		lbl2.hover.background = label;
-		lbl2.active.background = label_hov;
-		lbl2.alignment = TextAnchor.MiddleLeft;
-		lbl2.contentOffset = new Vector2(8, 0);
-		lbl2.normal.textColor = Color.white;
-		lbl2.hover.textColor = Color.white;
-		lbl2.active.textColor = Color.white;
+		tasks_tab = new GUIStyle(style2);
+		tasks_tab.normal.background = label;
+		tasks_tab.hover.background = label;
+		tasks_tab.active.background = label_hov;
+		tasks_tab.alignment = TextAnchor.MiddleLeft;
+		tasks_tab.contentOffset = new Vector2(8, 0);
+		tasks_tab.normal.textColor = Color.white;
+		tasks_tab.hover.textColor = Color.white;
+		tasks_tab.active.textColor = Color.white;
 		
 		if(type == DiaryType.events){
-			lbl.normal.background = label_pressed;
-			lbl.hover.background = label_pressed;
-			lbl2.normal.background = label;
-			lbl2.hover.background = label_pressed;
+			events_tab.normal.background = label_pressed;
+			events_tab.hover.background = label_pressed;
+			tasks_tab.normal.background = label;
+			tasks_tab.hover.background = label_pressed;
 		} else if(type == DiaryType.tasks){
-			lbl2.normal.background = label_pressed;
-			lbl2.hover.background = label_pressed;
-			lbl.normal.background = label;
-			lbl.hover.background = label_pressed;
+			tasks_tab.normal.background = label_pressed;
+			tasks_tab.hover.background = label_pressed;
+			events_tab.normal.background = label;
+			events_tab.hover.background = label_pressed;
 		}
 	}
 
@@ -157,9 +157,9 @@ public class PlayerDiary : MonoBehaviour {
 	/// playing is skipped, not queued.
 	/// </summary>
 	private void playSound(AudioClip sound){
-		if (!obj.GetComponent<AudioSource> ().isPlaying) {
-			obj.GetComponent<AudioSource> ().clip = sound;
-			obj.GetComponent<AudioSource> ().Play ();
+		if (!audio_player.GetComponent<AudioSource> ().isPlaying) {
+			audio_player.GetComponent<AudioSource> ().clip = sound;
+			audio_player.GetComponent<AudioSource> ().Play ();
 		}
 	}
 	/// <summary>
@@ -281,17 +281,17 @@ public class PlayerDiary : MonoBehaviour {
 		
 			// Clicking a tab switches type and swaps the tab backgrounds so the chosen tab looks
 			// pressed.
-			if(GUI.Button(new Rect(x - width/2 - label.width / 2 + 15,y + pad + 80,110,label.height),Strings.events,lbl)){
-				lbl.normal.background = label_pressed;
-				lbl.hover.background = label_pressed;
-				lbl2.normal.background = label;
+			if(GUI.Button(new Rect(x - width/2 - label.width / 2 + 15,y + pad + 80,110,label.height),Strings.events,events_tab)){
+				events_tab.normal.background = label_pressed;
+				events_tab.hover.background = label_pressed;
+				tasks_tab.normal.background = label;
 				type = DiaryType.events;
 			}
 			
-			if(GUI.Button(new Rect(x - width/2 - label.width / 2 + 15,y + pad + 80 + label.height + 5,110,label.height),Strings.tasks,lbl2)){
-				lbl2.normal.background = label_pressed;
-				lbl2.hover.background = label_pressed;
-				lbl.normal.background = label;
+			if(GUI.Button(new Rect(x - width/2 - label.width / 2 + 15,y + pad + 80 + label.height + 5,110,label.height),Strings.tasks,tasks_tab)){
+				tasks_tab.normal.background = label_pressed;
+				tasks_tab.hover.background = label_pressed;
+				events_tab.normal.background = label;
 				type = DiaryType.tasks;
 			}
 			
