@@ -71,7 +71,7 @@ namespace UnityEngine
 
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
-        /// <summary>One frame in Unity's order: FixedUpdate steps, OnGUI, Update, invokes, destroys, scene load.</summary>
+        /// <summary>One frame in Unity's order: FixedUpdate steps, Update, OnGUI, invokes, destroys, scene load.</summary>
         public static void Frame()
         {
             Input.NextFrame();
@@ -87,10 +87,10 @@ namespace UnityEngine
                 Physics.Step(Time.fixedDeltaTime);
             }
             Time.deltaTime = frameDelta;
+            World.Call("Update");
             gui.Clear();
             GUI.BeginPass();
             World.Call("OnGUI");
-            World.Call("Update");
             NavMeshAgent.Step(Time.deltaTime);
             World.RunInvokes();
             World.FlushDestroys();

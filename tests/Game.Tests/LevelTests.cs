@@ -32,14 +32,11 @@ namespace Game.Tests
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static string CameraClip { get { return Camera.main.GetComponent<AudioSource>().clip.name; } }
 
-        /// <summary>Uses the exit in sight: the sound now, the loading box and the new scene on the next frame.</summary>
+        /// <summary>Uses the exit in sight: the sound, the loading box and the new scene on the same frame.</summary>
         static void Leave(string look, string to)
         {
-            string from = Scene;
             Play.Lines(look, "Use");
             Assert.Equal("hatch_close", CameraClip);
-            Assert.Equal(from, Scene);
-            Play.Lines("");
             Assert.Contains(Host.gui, g => g.kind == "Box" && g.text == "Loading");
             Assert.Equal(to, Scene);
             Assert.Equal(new Vector3(0, 0.9f, 0), Player.transform.position);
@@ -97,8 +94,9 @@ namespace Game.Tests
             Play.Lines("LeftShift w");
             Assert.Equal(0, Time.timeScale);
             Assert.Equal(0, Player.GetComponent<FirstPersonController>().m_MouseLook.XSensitivity);
-            // The fade adds 0.005 a pass in floats: 201 passes reach alpha 1, the next one loads.
-            Play.Lines("idle 201");
+            // The fade adds 0.005 a pass in floats, the first in the frame that stopped time: 201
+            // passes reach alpha 1, the next one loads.
+            Play.Lines("idle 200");
             Assert.DoesNotContain(Host.gui, g => g.text == "Loading...");
             Assert.Equal("island_02", Scene);
             Play.Lines("");
