@@ -710,12 +710,13 @@ public class Inventory :MonoBehaviour {
             }
         }
 
-        // Whenever button 0 is not held and something is still being dragged, the item goes back to
-        // the first free spot of its owner: a storage's item to that storage, even after close()
-        // let go of it, and the player's own item to the backpack, or to the player's feet when the
-        // backpack has no room. The frame of the release is left to OnGUI's drop targets, which
-        // Unity runs after Update.
-        if (Input.GetMouseButton(0)==false && !Input.GetMouseButtonUp(0))
+        // Whenever button 0 is not held, or goes down again, and something is still being dragged,
+        // the item goes back to the first free spot of its owner: a storage's item to that storage,
+        // even after close() let go of it, and the player's own item to the backpack, or to the
+        // player's feet when the backpack has no room. The frame of the release is left to OnGUI's
+        // drop targets, which Unity runs after Update; on a press the item is back before OnGUI
+        // picks up the next one.
+        if ((Input.GetMouseButton(0)==false && !Input.GetMouseButtonUp(0)) || Input.GetMouseButtonDown(0))
         {
             if (drag!=null)
             {

@@ -145,10 +145,10 @@ namespace Game.Tests
             Drag(Pack(0, 2), Slot(Inv.cell_armor));   // the knife is no armour: back to the backpack
             Assert.Same(armor, Inv.armor.item);
             Assert.NotNull(Inv.findCell(knife));
-            Drag(Pack(6, 0), Slot(Inv.cell_weapon, 1));   // a second pistol is refused beside the first
+            Play.Lines(Pack(6, 0) + " lmb", Slot(Inv.cell_weapon, 1));   // a second pistol is refused beside the first
             Assert.Null(Inv.weapon2);
+            Drag(Pack(1, 2), Slot(Inv.cell_weapon, 1));   // at once a press on the grenade: the pistol is back, the grenade taken
             Assert.NotNull(Inv.findCell(pistol2));
-            Drag(Pack(1, 2), Slot(Inv.cell_weapon, 1));   // a grenade is taken
             Assert.Same(grenade, Inv.weapon2.item);
             Assert.True(Wc.weapons[7].enabled);
 
